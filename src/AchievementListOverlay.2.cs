@@ -8,12 +8,15 @@ using System.Runtime.CompilerServices;
 [System.Serializable]
 public partial class AchievementListOverlay : OverlayBase
 {
-	[Serializable]
-	internal sealed partial class bf : GenericGenerator<Hash>
+	internal sealed partial class AchievementsGenerator : GenericGenerator<Hash>
 	{
 		[Serializable]
 		internal partial class Enumerator : System.Collections.Generic.IEnumerator<Hash>, IDisposable, System.ICloneable
 		{
+			protected AchievementListOverlay pm;
+			protected System.Collections.IEnumerator pn;
+			protected Hash po;
+			
 			public Enumerator (AchievementListOverlay overlay)
 			{
 				pm = overlay;

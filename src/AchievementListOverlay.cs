@@ -1,4 +1,3 @@
-[System.Serializable]
 public partial class AchievementListOverlay : OverlayBase {
 	public AchievementListOverlay() {
 	}

@@ -52,7 +52,7 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
         hide_children(animated);
     }
 
-    public override float titleDelay
+    public virtual float titleDelay
     {
         get
         {
@@ -60,7 +60,7 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
         }
     }
 
-    public override float backgroundDelay
+    public virtual float backgroundDelay
     {
         get
         {
@@ -68,7 +68,7 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
         }
     }
 
-    public override void show_builtins(bool animated)
+    public virtual void show_builtins(bool animated)
     {
         // The title fades in from alpha 0 to 1 over 0.4 s after titleDelay. The line below starts
         // 0.01 s later and stretches horizontally from 0.
@@ -76,17 +76,17 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
         if (this.title_line != null) MenuMonoBehaviour.Animate((UITweener)MenuMonoBehaviour.EaseOutCubic((UITweener)MenuMonoBehaviour.Delay((UITweener)MenuMonoBehaviour.FromSX((UITweener)MenuMonoBehaviour.TweenSX((UnityEngine.GameObject)this.title_line, (float)0.5, 1f), 0), (float)(titleDelay + 0.01))), animated);
     }
 
-    public override void show_children(bool animated)
+    public virtual void show_children(bool animated)
     {
     }
 
-    public override void hide_builtins(bool animated)
+    public virtual void hide_builtins(bool animated)
     {
         if (this.title != null) MenuMonoBehaviour.Animate((UITweener)MenuMonoBehaviour.EaseOutSine((UITweener)MenuMonoBehaviour.FromA((UITweener)MenuMonoBehaviour.TweenA((UnityEngine.GameObject)this.title, (float)0.3, 0), 1f)), animated);
         if (this.title_line != null) MenuMonoBehaviour.Animate((UITweener)MenuMonoBehaviour.Delay((UITweener)MenuMonoBehaviour.EaseOutSine((UITweener)MenuMonoBehaviour.FromA((UITweener)MenuMonoBehaviour.TweenA((UnityEngine.GameObject)this.title_line, (float)0.3, 0), 1f)), (float)0.02), animated);
     }
 
-    public override void hide_children(bool animated)
+    public virtual void hide_children(bool animated)
     {
     }
 
@@ -157,7 +157,7 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
         PuzzleOverlayBase _ = this;
         // The close button always takes row 0, the lowest row, so other buttons use rows 1 and up.
         _.close_cell = _.show_button_at((float)0, animated, (float)delay);
-        _.close_cell.Color(3355443).LabelColor(15658734).LabelText(I18NModule._("Close")).SE("menu_cansel").ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)close_cell_click_handler));
+        _.close_cell.Color(3355443).LabelColor(15658734).LabelText(I18NModule._("Close")).SE("menu_cansel").ClickHandler(delegate { close_cell_click_handler(); });
         return _.close_cell;
     }
 
@@ -173,7 +173,7 @@ public class PuzzleOverlayBase : MenuMonoBehaviour
     /// Callbacks run in the order they were added, from Closed, once the layer has finished hiding
     /// this overlay. They fire before closeHandler.
     /// </summary>
-    public void call_when_closed(Boo.Lang.ICallable f)
+    public void call_when_closed(CompilerGenerated.jo f)
     {
         if ((object)close_callbacks == null) close_callbacks = new Boo.Lang.List<CompilerGenerated.jo>();
         close_callbacks.Add((CompilerGenerated.jo)(object)f);
@@ -520,7 +520,7 @@ public class PuzzleStoryOverlay : PuzzleOverlayBase
         _.show_image(_.image_index);
         // Setting this ClickHandler after show_close replaces the close handler. OK steps through
         // the images and closes only after the last one.
-        _.show_close(animated, (float)0.55).LabelText(I18NModule._("OK")).ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)ok_click_handler));
+        _.show_close(animated, (float)0.55).LabelText(I18NModule._("OK")).ClickHandler(delegate { ok_click_handler(); });
     }
 
     [System.Serializable]
@@ -648,15 +648,15 @@ public class PuzzleUnitDetailOverlay : PuzzleUnitOverlay
             // deploying the unit, if it is not deployed yet.
             if (_.index >= 0)
             {
-                _.remove = _.show_button_at((float)2, animated, (float)0.67).LabelText(I18NModule._("Leave")).ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)remove_click_handler));
-                _.gods = _.show_button_at((float)1, animated, (float)0.66).LabelText(I18NModule._("Other Gods")).ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)gods_click_handler));
+                _.remove = _.show_button_at((float)2, animated, (float)0.67).LabelText(I18NModule._("Leave")).ClickHandler(delegate { remove_click_handler(); });
+                _.gods = _.show_button_at((float)1, animated, (float)0.66).LabelText(I18NModule._("Other Gods")).ClickHandler(delegate { gods_click_handler(); });
             }
             else if (!_.isDeployed && Player.isLightningUnlocked)
             {
                 PuzzleUnitDetailOverlay _refO1 = this;
                 // The deploy cell sits at row 1.5, halfway between the button rows, and costs the
                 // unit's master cost.
-                _refO1.show((OverlayCell)(_.deploy = _.make<OverlayLightningCell>().LabelText(I18NModule._("Deploy Now")).Lightning(_.unit.master.cost).ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)deploy_click_handler))), (float)1.5, animated, (float)0.67);
+                _refO1.show((OverlayCell)(_.deploy = _.make<OverlayLightningCell>().LabelText(I18NModule._("Deploy Now")).Lightning(_.unit.master.cost).ClickHandler(delegate { deploy_click_handler(); })), (float)1.5, animated, (float)0.67);
             }
         }
         else
@@ -667,7 +667,7 @@ public class PuzzleUnitDetailOverlay : PuzzleUnitOverlay
             if (_.master.canUnlockforce && Player.isLightningUnlocked)
             {
                 PuzzleUnitDetailOverlay _refO2 = this;
-                _refO2.show((OverlayCell)(_.deploy = _.make<OverlayLightningCell>().LabelText(I18NModule._("Deploy Now")).Lightning(_.master.unlockCost).ClickHandler((CompilerGenerated.li)CompilerGenerated.li.Adapt((CompilerGenerated.jo)unlock_click_handler))), (float)1.5, animated, (float)0.67);
+                _refO2.show((OverlayCell)(_.deploy = _.make<OverlayLightningCell>().LabelText(I18NModule._("Deploy Now")).Lightning(_.master.unlockCost).ClickHandler(delegate { unlock_click_handler(); })), (float)1.5, animated, (float)0.67);
             }
         }
         _.show_close(animated, (float)0.65).LabelText(I18NModule._("Close"));
@@ -785,7 +785,7 @@ public class PuzzleUnitDetailOverlay : PuzzleUnitOverlay
             // accepted.
             Player.UseLightning(_ref.cost);
             Player.InitUnit(_refO1.master.name);
-            MenuMonoBehaviour.PresentPuzzleOverlay<PuzzleNewUnitOverlay>((CompilerGenerated.mb)CompilerGenerated.mb.Adapt((CompilerGenerated.kt)_refO1.unit_adapter));
+            MenuMonoBehaviour.PresentPuzzleOverlay<PuzzleNewUnitOverlay>(CompilerGenerated.mb.Adapt((CompilerGenerated.kt)_refO1.unit_adapter));
             MenuMonoBehaviour.SendPlayLog(new System.Text.StringBuilder().Append(_ref.type.ToLower()).Append("/").Append(_refO1.master.name).ToString());
             // The event category is "Lightning" and the action is the type ("Unlock" or "Deploy").
             // The value is the cost spent.

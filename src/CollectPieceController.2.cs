@@ -10,11 +10,33 @@ using Boo.Lang.Runtime;
 public partial class CollectPieceController : PieceController
 {
 	[Serializable]
+	internal class hu
+	{
+		internal Boo.Lang.List aey;
+	}
+	
+	[Serializable]
 	internal sealed partial class hv : Boo.Lang.GenericGenerator<int>
 	{
+		internal CollectPieceController.hu closure;
+		
+		public hv (CollectPieceController.hu closure)
+		{
+			this.closure = closure;
+		}
+		
+		public override System.Collections.Generic.IEnumerator<int> GetEnumerator ()
+		{
+			return new Enumerator (closure);
+		}
+		
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<int>, System.ICloneable
 		{
+			protected CollectPieceController.hu afa;
+			protected IEnumerator afb;
+			protected int afc;
+			
 			public Enumerator (CollectPieceController.hu closure)
 			{
 				afa = closure;
@@ -73,9 +95,17 @@ public partial class CollectPieceController : PieceController
 	[Serializable]
 	internal sealed partial class hw : Boo.Lang.GenericGenerator<Unit>
 	{
+		public override System.Collections.Generic.IEnumerator<Unit> GetEnumerator ()
+		{
+			return new Enumerator ();
+		}
+		
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Unit>, System.ICloneable
 		{
+			protected IEnumerator<Unit> afd;
+			protected Unit afe;
+			
 			public Enumerator ()
 			{
 				Reset ();

@@ -5,8 +5,7 @@ using Boo.Lang;
 using UnityEngine;
 using Utils;
 
-[System.Serializable]
-public class CollectPieceController : PieceController
+public partial class CollectPieceController : PieceController
 {
     protected float touching_time;
 
@@ -552,6 +551,6 @@ public class CollectPieceController : PieceController
 
     private static IEnumerable<int> zip_counts(List pieces)
     {
-        foreach (Piece piece in pieces) yield return piece.zipCount;
+        return new hv(new hu { aey = pieces });
     }
 }

@@ -56,15 +56,15 @@ public class ConfirmOverlay : OverlayBase {
 	public override void Prepare() {
 		ConfirmOverlay self = this;
 		this.@add(self.message_cell = self.make_text(self.message));
-		this.@add(self.ok_cell = self.make_ok().LabelText(self.positiveLabelText).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.ok_click_handler))));
-		this.@add(self.cancel_cell = self.make_close().LabelText(self.negativeLabelText).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.cancel_click_handler))));
+		this.@add(self.ok_cell = self.make_ok().LabelText(self.positiveLabelText).ClickHandler(delegate { this.ok_click_handler(); }));
+		this.@add(self.cancel_cell = self.make_close().LabelText(self.negativeLabelText).ClickHandler(delegate { this.cancel_click_handler(); }));
 	}
-	public override void ok_click_handler() {
+	public void ok_click_handler() {
 		if (!(this.confirmHandler == null)) {
 			this.confirmHandler(this, true);
 		}
 	}
-	public override void cancel_click_handler() {
+	public void cancel_click_handler() {
 		if (!(this.confirmHandler == null)) {
 			this.confirmHandler(this, false);
 		}

@@ -6,13 +6,13 @@ public class CreditsOverlay : OverlayBase {
 		CreditsOverlay self = this;
 		// Each "\n" splits the role and the name onto two lines of one button label, and the whole
 		// string is a localization key.
-		this.@add(self.make_button().LabelText(I18NModule._("Design\nTaro Yamada")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_design_link))));
-		this.@add(self.make_button().LabelText(I18NModule._("Game Design\nHanako Tanaka")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_game_design_link))));
-		this.@add(self.make_button().LabelText(I18NModule._("Main Programming\nIchiro Sato")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_main_programming_link))));
-		this.@add(self.make_button().LabelText(I18NModule._("UI Programming / Animation\nJiro Kimura")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_ui_programming_link))));
-		this.@add(self.make_button().LabelText(I18NModule._("Character Artwork\nExample Art House")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_artwork_link))));
+		this.@add(self.make_button().LabelText(I18NModule._("Design\nTaro Yamada")).ClickHandler(delegate { this.open_design_link(); }));
+		this.@add(self.make_button().LabelText(I18NModule._("Game Design\nHanako Tanaka")).ClickHandler(delegate { this.open_game_design_link(); }));
+		this.@add(self.make_button().LabelText(I18NModule._("Main Programming\nIchiro Sato")).ClickHandler(delegate { this.open_main_programming_link(); }));
+		this.@add(self.make_button().LabelText(I18NModule._("UI Programming / Animation\nJiro Kimura")).ClickHandler(delegate { this.open_ui_programming_link(); }));
+		this.@add(self.make_button().LabelText(I18NModule._("Character Artwork\nExample Art House")).ClickHandler(delegate { this.open_artwork_link(); }));
 		this.@add(self.make_button().LabelText(I18NModule._("Sound Design\nSaburo Ito")));
-		this.@add(self.make_button().LabelText(I18NModule._("Programming Assistance\nKenta Mori")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(this.open_programming_assistance_link))));
+		this.@add(self.make_button().LabelText(I18NModule._("Programming Assistance\nKenta Mori")).ClickHandler(delegate { this.open_programming_assistance_link(); }));
 		this.@add(self.make_button().LabelText(I18NModule._("Management\nYuki Ono")));
 		this.@add(self.make_button().LabelText(I18NModule._("Developed by\nExample Works Co.")));
 		self.footer(self.make_close());

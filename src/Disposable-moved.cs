@@ -13,10 +13,10 @@ public class Hint : MenuMonoBehaviour, HintProvider {
 	/// <summary>
 	/// Hint text passes through I18NModule._ every time, so it follows the current language.
 	/// </summary>
-	public override string MakeHint() {
+	public string MakeHint() {
 		return I18NModule._(this.hint);
 	}
-	public override void OnPress(bool active) {
+	public void OnPress(bool active) {
 		Hint self = this;
 		if (active) {
 			self.reserve_presenting();

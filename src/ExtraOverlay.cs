@@ -39,18 +39,18 @@ public class ExtraOverlay : OverlayBase {
 		}
 		// With no images collected there is nothing to show, so the Help button is left out
 		// entirely.
-		if (((System.Collections.ICollection)this.story_images).Count > 0) this.@add(this.make_button().LabelText(I18NModule._("Help")).ClickHandler(new UnityEngine.Events.UnityAction(help_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Stage Select")).ClickHandler(new UnityEngine.Events.UnityAction(stage_select_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("God List")).ClickHandler(new UnityEngine.Events.UnityAction(god_list_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Achievements")).ClickHandler(new UnityEngine.Events.UnityAction(achievements_click_handler)));
+		if (((System.Collections.ICollection)this.story_images).Count > 0) this.@add(this.make_button().LabelText(I18NModule._("Help")).ClickHandler(delegate { help_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Stage Select")).ClickHandler(delegate { stage_select_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("God List")).ClickHandler(delegate { god_list_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Achievements")).ClickHandler(delegate { achievements_click_handler(); }));
 		// The switch cells are kept in fields because update_sound_display reads them; they must
 		// be created before that call at the end of Prepare.
-		this.add(this.se_switch = this.make<OverlaySwitchCell>().LabelText(I18NModule._("SE")).ClickHandler(new UnityEngine.Events.UnityAction(se_click_handler)));
-		this.add(this.bgm_switch = this.make<OverlaySwitchCell>().LabelText(I18NModule._("BGM")).ClickHandler(new UnityEngine.Events.UnityAction(bgm_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Credits")).ClickHandler(new UnityEngine.Events.UnityAction(credits_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Get More Lightning")).ClickHandler(new UnityEngine.Events.UnityAction(get_more_lightning_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Google Play - Leaderboard")).ClickHandler(new UnityEngine.Events.UnityAction(ranking_click_handler)));
-		this.@add(this.make_button().LabelText(I18NModule._("Google Play - Achievements")).ClickHandler(new UnityEngine.Events.UnityAction(achievements_ui_click_handler)));
+		this.add(this.se_switch = this.make<OverlaySwitchCell>().LabelText(I18NModule._("SE")).ClickHandler(delegate { se_click_handler(); }));
+		this.add(this.bgm_switch = this.make<OverlaySwitchCell>().LabelText(I18NModule._("BGM")).ClickHandler(delegate { bgm_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Credits")).ClickHandler(delegate { credits_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Get More Lightning")).ClickHandler(delegate { get_more_lightning_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Google Play - Leaderboard")).ClickHandler(delegate { ranking_click_handler(); }));
+		this.@add(this.make_button().LabelText(I18NModule._("Google Play - Achievements")).ClickHandler(delegate { achievements_ui_click_handler(); }));
 		// Diagnostic buttons for the offer wall, point fetch, scene reload and logout appear only
 		// in debug builds.
 		if (UnityEngine.Debug.isDebugBuild) {
@@ -58,10 +58,10 @@ public class ExtraOverlay : OverlayBase {
 				(object)(Boo.Lang.Runtime.RuntimeServices.op_Modulus("{0:#,0}", (System.Collections.IEnumerable)new long[]{
 					SaveData.tapPoints
 				}))));
-			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText(text).ClickHandler(new UnityEngine.Events.UnityAction(tapjoy_click_handler)));
-			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("FetchPointBack").ClickHandler(new UnityEngine.Events.UnityAction(fetch_point_back_handler)));
-			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("Reload Scene").ClickHandler(new UnityEngine.Events.UnityAction(reload_scene_handler)));
-			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("Log Out").ClickHandler(new UnityEngine.Events.UnityAction(lobby_click_handler)));
+			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText(text).ClickHandler(delegate { tapjoy_click_handler(); }));
+			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("FetchPointBack").ClickHandler(delegate { fetch_point_back_handler(); }));
+			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("Reload Scene").ClickHandler(delegate { reload_scene_handler(); }));
+			this.@add(this.make_button().Color(20595u).LabelColor(14993237u).LabelText("Log Out").ClickHandler(delegate { lobby_click_handler(); }));
 		}
 		this.footer(this.make_close());
 		// Sets both switches from the saved mute flags so they match state when the overlay first

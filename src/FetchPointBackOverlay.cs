@@ -12,8 +12,8 @@ public class FetchPointBackOverlay : OverlayBase {
             (object)(Boo.Lang.Runtime.RuntimeServices.op_Modulus("{0:#,0}", (System.Collections.IEnumerable)new long[] {
                 SaveData.tapPoints
             }))))));
-        this.add(this.make_ok().LabelText(I18NModule._("Get Points")).ClickHandler(new UnityEngine.Events.UnityAction(get_click_handler)));
-        this.add(this.make_ok().LabelText(I18NModule._("Reload Points")).ClickHandler(new UnityEngine.Events.UnityAction(reload_click_handler)));
+        this.add(this.make_ok().LabelText(I18NModule._("Get Points")).ClickHandler(delegate { get_click_handler(); }));
+        this.add(this.make_ok().LabelText(I18NModule._("Reload Points")).ClickHandler(delegate { reload_click_handler(); }));
         this.footer(this.make_close());
     }
     public void get_click_handler() {

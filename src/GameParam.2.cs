@@ -10,11 +10,34 @@ using System.Runtime.CompilerServices;
 public partial class GameParam
 {
 	[Serializable]
+	internal class hf
+	{
+		internal List adn;
+		internal string ado;
+	}
+	
+	[Serializable]
 	internal sealed partial class hg : GenericGenerator<Unit>
 	{
+		internal GameParam.hf closure;
+		
+		public hg (GameParam.hf closure)
+		{
+			this.closure = closure;
+		}
+		
+		public override System.Collections.Generic.IEnumerator<Unit> GetEnumerator ()
+		{
+			return new Enumerator (closure);
+		}
+		
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Unit>, System.ICloneable
 		{
+			protected GameParam.hf adq;
+			protected System.Collections.IEnumerator adr;
+			protected Unit ads;
+			
 			public Enumerator (GameParam.hf closure)
 			{
 				adq = closure;

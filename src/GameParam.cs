@@ -11,8 +11,7 @@ using Utils;
  * 基本的にはD/Bに記録するかUIに表示するかどちらか（どちらでもない場合はここに記述せず適所）
  * 
  */
-[System.Serializable]
-public class GameParam
+public partial class GameParam
 {
 		[System.NonSerialized]
 		static public float bottomUpTime = 0; // seconds
@@ -149,6 +148,15 @@ public class GameParam
 				// 0.99 => 1とする対策のため、ほんの僅かに数値を足す
 		}
 
+		// The non-null units of Player.units, read afresh on each enumeration.
+		static public IEnumerable<Unit> UNITS_WITHOUT_INIT_UNIT
+		{
+				get
+				{
+						return new CollectPieceController.hw();
+				}
+		}
+
 		// ドロップアイテムを抽出 
 		// * item_type "unit", "weapon", "helm", "exp", "lightning", "empty"
 		// unitsを参照するのはドロップ抽選時に所有個体数で確率テーブルを変化させたいため
@@ -255,10 +263,7 @@ public class GameParam
 
 		static private IEnumerable<Unit> has_unit_t(List units, string name)
 		{
-				foreach (Unit u in units)
-				{
-						if (u.name == name) yield return u;
-				}
+				return new hg(new hf { adn = units, ado = name });
 		}
 
 		/// <summary>

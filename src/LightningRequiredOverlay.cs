@@ -18,7 +18,7 @@ public class LightningRequiredOverlay : OverlayBase {
 			(object)(Boo.Lang.Runtime.RuntimeServices.op_Modulus("{0:#,0}", (System.Collections.IEnumerable)new int[]{
 				this.lightning
 			}))))));
-		this.add(this.make_button().LabelText(I18NModule._("Buy")).ClickHandler(new UnityEngine.Events.UnityAction(charge_click_handler)));
+		this.add(this.make_button().LabelText(I18NModule._("Buy")).ClickHandler(delegate { charge_click_handler(); }));
 		this.footer(this.make_close());
 	}
 	public void charge_click_handler() {

@@ -67,7 +67,7 @@ public class LightningStoreOverlay : OverlayBase {
 			this.load_products();
 		} else if (((System.Collections.ICollection)this.products).Count == 0) this.@add(this.make_text(I18NModule._("Loading products failure."))); else {
 			this.@add(this.make_label(I18NModule._("Get more lightning:")));
-			this.@add(this.make_button().LabelText(I18NModule._("Get some Lightnings for free")).Color(14993237u).LabelColor(208725u).ClickHandler(new UnityEngine.Events.UnityAction(show_splash_ad)));
+			this.@add(this.make_button().LabelText(I18NModule._("Get some Lightnings for free")).Color(14993237u).LabelColor(208725u).ClickHandler(delegate { show_splash_ad(); }));
 			foreach (IAPProduct product in this.products) {
 				this.@add(this.make<LightningStoreCell>().Product(product).ClickHandler(new System.Action<LightningStoreCell>(this.cell_click_handler)));
 			}
@@ -91,7 +91,7 @@ public class LightningStoreOverlay : OverlayBase {
 		return new Boo.Lang.List(System.Linq.Enumerable.Select(available, (object e) => ((Hash)e)[(object)"product_id"]));
 	}
 	public void load_products() {
-		MenuMonoBehaviour.GetInAppPurchase().LoadProducts(this.product_ids(), new System.Action<Boo.Lang.List<IAPProduct>>(product_list_received_handler), new System.Action<string>(product_list_received_error_handler));
+		MenuMonoBehaviour.GetInAppPurchase().LoadProducts(this.product_ids(), new CompilerGenerated.jt(product_list_received_handler), new CompilerGenerated.js(product_list_received_error_handler));
 	}
 	public void product_list_received_handler(Boo.Lang.List<IAPProduct> result) {
 		Boo.Lang.List product_ids = this.product_ids();

@@ -57,8 +57,8 @@ public class MessageOverlay : OverlayBase
 
     public MessageOverlay CloseHandler(UnityEngine.Events.UnityAction f)
     {
-        // The string argument passed on close is dropped; the handler takes none.
-        this.closeHandler = new System.Action<string>(a => f());
+        // The overlay argument passed on close is dropped; the handler takes none.
+        this.closeHandler = o => f();
         return this;
     }
 

@@ -421,7 +421,7 @@ public class OverlayBase : MenuMonoBehaviour
       // Only the first visible cell, whose delay is longest, carries the callback that destroys
       // every cell; if none are visible, nothing is destroyed and the callback never runs.
       if (j == 0)
-        AnimateAndThen(Delay(EaseInCubic(TweenY(go1, 0.2f, y - 1136)), 0.025f * num4), animated, destroy_all_cells_and_then(cells, header_cells, footer_cells, callback));
+        AnimateAndThen(Delay(EaseInCubic(TweenY(go1, 0.2f, y - 1136)), 0.025f * num4), animated, new CompilerGenerated.jo(destroy_all_cells_and_then(cells, header_cells, footer_cells, callback)));
       else
         Animate(Delay(EaseInCubic(TweenY(go1, 0.2f, y - 1136)), 0.025f * num4), animated);
     }
@@ -431,7 +431,7 @@ public class OverlayBase : MenuMonoBehaviour
   {
     Animate(EaseInBack(TweenR(highlighted_cell.gameObject, 0.35f, RandomAbs(24f, 45))), animated);
     AnimateAndThen(EaseInBack(TweenS(highlighted_cell.gameObject, 0.35f, 0)), animated, 
-                   destroy_all_cells_and_then(cells, header_cells, footer_cells, callback));
+                   new CompilerGenerated.jo(destroy_all_cells_and_then(cells, header_cells, footer_cells, callback)));
   }
 
   /// <summary>
@@ -476,12 +476,10 @@ public class OverlayBase : MenuMonoBehaviour
     layout(animated);
   }
 
-  public void call_when_closed(ICallable f)
+  public void call_when_closed(Action f)
   {
     if (close_callbacks == null)
       close_callbacks = new List<Action>();
-    // The callable is cast directly to Action; anything that is not an Action fails with an
-    // invalid cast here.
     close_callbacks.Add((Action)(object)f);
   }
 

@@ -7,7 +7,7 @@ public class OverlayCell : MenuMonoBehaviour
   /// <summary>
   /// Height in CELL_HEIGHT units; subclasses override it to take more than one row.
   /// </summary>
-  public override float cellHeight
+  public virtual float cellHeight
   {
     get
     {

@@ -43,7 +43,7 @@ public class OverlayLabeledButtonCell : OverlayLabeledCell
     }
   }
   
-  public override void click_handler()
+  public virtual void click_handler()
   {
     if (clickHandler != null)
       clickHandler(this);

@@ -40,5 +40,5 @@ public class OverlayLabeledCell : OverlayCell {
   /// <summary>
   /// Default hook does nothing; override to follow background color changes.
   /// </summary>
-  public override void color_was_changed() { }
+  public virtual void color_was_changed() { }
 }

@@ -5,7 +5,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 [Serializable]
 public class OverlayLightningCell : OverlayLabeledButtonCell {
@@ -16,7 +15,7 @@ public class OverlayLightningCell : OverlayLabeledButtonCell {
   /// <summary>
   /// Shown as "x" plus a grouped count, e.g. 12345 becomes "x 12,345".
   /// </summary>
-  public int lightning { get { return lightning_value; } set { lightning_value = value; if (lightning_label != null) lightning_label.text = I18N._("x %0", BooM.op_Modulus("{0:#,0}", new int[] {value}));  } }
+  public int lightning { get { return lightning_value; } set { lightning_value = value; if (lightning_label != null) lightning_label.text = I18NModule._("x %0", BooM.op_Modulus("{0:#,0}", new int[] {value}));  } }
 
 
   public override void Awake() {
@@ -75,7 +74,7 @@ public class OverlayLightningCell : OverlayLabeledButtonCell {
     return this;
   }
   public OverlayLightningCell ClickHandler(ClickHandlerNoArgument f) {
-    clickHandler = f;
+    clickHandler = c => f();
     return this;
   }
 }

@@ -5,7 +5,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 
 [Serializable]
@@ -58,7 +57,7 @@ public class OverlaySwitchCell : OverlayLabeledButtonCell {
     return this;
   }
   public OverlaySwitchCell ClickHandler(ClickHandlerNoArgument f) {
-    clickHandler = f;
+    clickHandler = c => f();
     return this;
   }
 }

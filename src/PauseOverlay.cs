@@ -6,7 +6,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 
 [Serializable]
@@ -15,7 +14,7 @@ public class PauseOverlay : OverlayBase {
   /// Frame rate drops half a second after pausing, unless resume is tapped first.
   /// </summary>
   public override void Prepare() {
-    add(make_button().LabelText(I18N._("Tap to resume")).ClickHandler(delegate {
+    add(make_button().LabelText(I18NModule._("Tap to resume")).ClickHandler(delegate {
       resume_click_handler();
     } ));
 

@@ -11,12 +11,14 @@ using UnityEngine;
 [System.Serializable]
 public partial class Piece : BasicPiece
 {
-	[Serializable]
-	internal sealed partial class ia : GenericGenerator<Piece>
+	internal sealed partial class DamagingPieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected IEnumerator<Piece> afi;
+			protected Piece afj;
+			
 			public Enumerator ()
 			{
 				Reset ();
@@ -70,12 +72,14 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ib : GenericGenerator<Piece>
+	internal sealed partial class UnstablePieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected IEnumerator<Piece> afk;
+			protected Piece afl;
+			
 			public Enumerator ()
 			{
 				Reset ();
@@ -129,12 +133,14 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ic : GenericGenerator<Piece>
+	internal sealed partial class NormalPieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected IEnumerator<Piece> afm;
+			protected Piece afn;
+			
 			public Enumerator ()
 			{
 				Reset ();
@@ -158,7 +164,7 @@ public partial class Piece : BasicPiece
 			}
 			
 			/// <summary>
-			/// Yields every piece that is not a bomb; ie yields the complement.
+			/// Yields every piece that is not a bomb; BombPieces yields the complement.
 			/// </summary>
 			public virtual bool MoveNext ()
 			{
@@ -186,12 +192,14 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ie : GenericGenerator<Piece>
+	internal sealed partial class BombPieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected IEnumerator<Piece> afo;
+			protected Piece afp;
+			
 			public Enumerator ()
 			{
 				Reset ();
@@ -215,7 +223,7 @@ public partial class Piece : BasicPiece
 			}
 			
 			/// <summary>
-			/// Yields only bombs; together with ic every piece from FindAll lands in exactly one of
+			/// Yields only bombs; together with NormalPieces every piece from FindAll lands in exactly one of
 			/// the two.
 			/// </summary>
 			public virtual bool MoveNext ()
@@ -244,13 +252,16 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ig : GenericGenerator<Piece>
+	internal sealed partial class PiecesByColorIndex : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
-			public Enumerator (Piece.hx closure)
+			protected ColorIndexFilter afr;
+			protected IEnumerator<Piece> afs;
+			protected Piece aft;
+			
+			public Enumerator (ColorIndexFilter closure)
 			{
 				afr = closure;
 				Reset ();
@@ -258,7 +269,7 @@ public partial class Piece : BasicPiece
 			
 			public virtual void Reset ()
 			{
-				// The color to match comes from aff of the closure passed to the constructor.
+				// The color to match comes from idx of the closure passed to the constructor.
 				afs = ((System.Collections.Generic.IEnumerable<Piece>) FindAll ()).GetEnumerator ();
 			}
 			
@@ -279,9 +290,9 @@ public partial class Piece : BasicPiece
 				int found = 0;
 				while (((System.Collections.IEnumerator) afs).MoveNext ()) {
 					Piece piece = afs.Current;
-					// EqualityOperator compares by runtime value, so colorIndex and aff need not
+					// EqualityOperator compares by runtime value, so colorIndex and idx need not
 					// share a static type.
-					if (RuntimeServices.EqualityOperator (piece.colorIndex, afr.aff)) {
+					if (RuntimeServices.EqualityOperator (piece.colorIndex, afr.idx)) {
 						aft = piece;
 						found = 1;
 						break;
@@ -302,12 +313,14 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ih : GenericGenerator<Piece>
+	internal sealed partial class AllPieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected IEnumerator<Piece> afu;
+			protected Piece afv;
+			
 			public Enumerator ()
 			{
 				Reset ();
@@ -361,12 +374,15 @@ public partial class Piece : BasicPiece
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class ii : GenericGenerator<Piece>
+	internal sealed partial class AlmightyPieces : GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<Piece>, System.ICloneable
 		{
+			protected Piece afx;
+			protected IEnumerator<Piece> afy;
+			protected Piece afz;
+			
 			public Enumerator (Piece piece)
 			{
 				afx = piece;

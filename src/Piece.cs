@@ -3,7 +3,6 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using UnityEngine;
 
-[Serializable]
 public partial class Piece : BasicPiece
 {
 	[NonSerialized]

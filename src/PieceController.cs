@@ -8,11 +8,32 @@ using Boo.Lang.Runtime;
 public partial class PieceController : BaconActor
 {
 	[Serializable]
+	internal class ij
+	{
+		internal Piece aga;
+		internal Piece agb;
+	}
+
+	[Serializable]
+	internal class ik
+	{
+		internal object agc;
+	}
+
+	[Serializable]
 	internal sealed partial class EmptyUnitGenerator : GenericGenerator<Unit>
 	{
+		public override IEnumerator<Unit> GetEnumerator()
+		{
+			return new Enumerator();
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Unit>, ICloneable
 		{
+			protected IEnumerator<Unit> agd;
+			protected Unit age;
+
 			/// <summary>
 			/// Yields only the null entries of Player.units, so each result is an empty slot;
 			/// Current is null after every successful step, so callers count steps rather than read
@@ -74,9 +95,25 @@ public partial class PieceController : BaconActor
 	[Serializable]
 	internal sealed partial class ColumnPieceGenerator : GenericGenerator<Piece>
 	{
+		internal ij closure;
+
+		public ColumnPieceGenerator(ij closure)
+		{
+			this.closure = closure;
+		}
+
+		public override IEnumerator<Piece> GetEnumerator()
+		{
+			return new Enumerator(closure);
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Piece>, ICloneable
 		{
+			protected ij agg;
+			protected IEnumerator<int> agh;
+			protected Piece agi;
+
 			/// <summary>
 			/// Walks rows 0 to BasicPiece.MAXY-1 in column agg.agb.lineX, skipping cells where
 			/// Piece.Find returns null.
@@ -132,9 +169,25 @@ public partial class PieceController : BaconActor
 	[Serializable]
 	internal sealed partial class RowPieceGenerator : GenericGenerator<Piece>
 	{
+		internal ij closure;
+
+		public RowPieceGenerator(ij closure)
+		{
+			this.closure = closure;
+		}
+
+		public override IEnumerator<Piece> GetEnumerator()
+		{
+			return new Enumerator(closure);
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Piece>, ICloneable
 		{
+			protected ij agk;
+			protected IEnumerator<int> agl;
+			protected Piece agm;
+
 			/// <summary>
 			/// Walks columns 0 to BasicPiece.MAXX-1 in row agk.agb.lineY, skipping cells where
 			/// Piece.Find returns null.
@@ -190,9 +243,25 @@ public partial class PieceController : BaconActor
 	[Serializable]
 	internal sealed partial class NonBombPieceGenerator : GenericGenerator<Piece>
 	{
+		internal ik closure;
+
+		public NonBombPieceGenerator(ik closure)
+		{
+			this.closure = closure;
+		}
+
+		public override IEnumerator<Piece> GetEnumerator()
+		{
+			return new Enumerator(closure);
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Piece>, ICloneable
 		{
+			protected ik ago;
+			protected IEnumerator agp;
+			protected Piece agq;
+
 			/// <summary>
 			/// Iterates the untyped collection ago.agc and yields the items that are not bombs.
 			/// </summary>

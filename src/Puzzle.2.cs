@@ -8,12 +8,39 @@ using Boo.Lang.Runtime;
 [Serializable]
 public partial class Puzzle : BaconMonoBehaviour
 {
+	public IEnumerable<string> each_units_for_menu()
+	{
+		return new UnitSummaryGenerator();
+	}
+
+	// Debug menu: one row of buttons across the screen; x, y and the row height are in screen widths.
+	public void draw_menu(float x, float y, List labels, Action<int> act)
+	{
+		float u = UnityEngine.Screen.width;
+		float w = u / labels.Count;
+		for (int i = 0; i < labels.Count; i++)
+		{
+			if (UnityEngine.GUI.Button(new UnityEngine.Rect(x * u + i * w, y * u, w, 0.145f * u), (string)labels[i]))
+			{
+				act(i);
+			}
+		}
+	}
+
 	[Serializable]
 	internal sealed partial class UnitSummaryGenerator : GenericGenerator<string>
 	{
+		public override IEnumerator<string> GetEnumerator()
+		{
+			return new Enumerator();
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<string>, ICloneable
 		{
+			protected IEnumerator<Unit> agw;
+			protected string agx;
+
 			public Enumerator()
 			{
 				Reset();

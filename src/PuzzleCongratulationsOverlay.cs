@@ -4,14 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using GameConfig=GlobalElement.GameConfigManager;
-using GameDataIndex=GlobalElement.GameDataIndex;
-using GlobalConfig=GlobalElement.GlobalConfigHelper;
-using Spine;
 
 [Serializable]
 public class PuzzleCongratulationsOverlay:PuzzleOverlayBase{
@@ -157,7 +152,7 @@ public class PuzzleCongratulationsOverlay:PuzzleOverlayBase{
 
     share=self.show_button_at(1.25f,animated,0.8f)
       .LabelText(I18NModule._("share"))
-      .ClickHandler(()=>{
+      .ClickHandler(delegate{
         share_click_handler();
       });
 
@@ -165,7 +160,7 @@ public class PuzzleCongratulationsOverlay:PuzzleOverlayBase{
 
     self.show_close(animated,0.85f)
       .LabelText(I18NModule._("continue"))
-      .ClickHandler(()=>{
+      .ClickHandler(delegate{
         close_click_handler();
       });
 
@@ -341,7 +336,7 @@ public class PuzzleCongratulationsOverlay:PuzzleOverlayBase{
   public void close_click_handler(){
     // On the newest reached stage, continuing first shows stage selection in progress mode and
     // closes this overlay when that closes.
-    if(Player.stage!=0 && Player.stage==Player.maxStage)PresentOverlay<StageSelectOverlay>(o=>o.ProgressMode()).closeHandler=()=>{
+    if(Player.stage!=0 && Player.stage==Player.maxStage)PresentOverlay<StageSelectOverlay>(o=>o.ProgressMode()).closeHandler=delegate{
       Close();
     }; else Close();
   }

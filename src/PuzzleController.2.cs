@@ -7,12 +7,25 @@ using Boo.Lang.Runtime;
 [Serializable]
 public partial class PuzzleController : BaconActor
 {
+	public IEnumerable<Piece> each_pieces()
+	{
+		return new UnreadyPieceGenerator();
+	}
+
 	[Serializable]
 	internal sealed partial class UnreadyPieceGenerator : GenericGenerator<Piece>
 	{
+		public override IEnumerator<Piece> GetEnumerator()
+		{
+			return new Enumerator();
+		}
+
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Piece>, ICloneable
 		{
+			protected IEnumerator<Piece> agy;
+			protected Piece agz;
+
 			/// <summary>
 			/// Yields pieces from Piece.FindAll whose isReady is false; the sequence is empty once
 			/// every piece has settled.

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Boo.Lang;
 using Boo.Lang.Runtime;
 
-[Serializable]
 public partial class PuzzleController : BaconActor
 {
 	protected bool is_touch_enable;

@@ -91,13 +91,13 @@ public class PuzzleNewUnitOverlay : PuzzleUnitOverlay
 			choose_a_place_visible = true;
 			MenuMonoBehaviour.Animate(MenuMonoBehaviour.EaseOutSine(MenuMonoBehaviour.Delay(MenuMonoBehaviour.FromA(MenuMonoBehaviour.TweenA(share, 0.4000000f, 1f), 0), 0.9000000f)), animated);
 			MenuMonoBehaviour.Animate(MenuMonoBehaviour.EaseOutSine(MenuMonoBehaviour.Delay(MenuMonoBehaviour.FromA(MenuMonoBehaviour.TweenA(choose_a_place, 0.4000000f, 1f), 0), 0.8500000f)), animated);
-			self.show_close(animated, 0.8600000f).LabelText(I18NModule._("decline")).Color(4890791u).LabelColor(207436u).SE("god_decline").ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(decline_click_handler)));
+			self.show_close(animated, 0.8600000f).LabelText(I18NModule._("decline")).Color(4890791u).LabelColor(207436u).SE("god_decline").ClickHandler(delegate { decline_click_handler(); });
 		}
 		else
 		{
 			MenuMonoBehaviour.Animate(MenuMonoBehaviour.EaseOutSine(MenuMonoBehaviour.Delay(MenuMonoBehaviour.FromA(MenuMonoBehaviour.TweenA(share, 0.4000000f, 1f), 0), 0.9000000f)), animated);
 			MenuMonoBehaviour.SetWidgetActive(choose_a_place, false);
-			self.show_close(animated, 0.8600000f).LabelText(I18NModule._("continue")).ClickHandler(CompilerGenerated.li.Adapt(new CompilerGenerated.jo(continue_click_handler)));
+			self.show_close(animated, 0.8600000f).LabelText(I18NModule._("continue")).ClickHandler(delegate { continue_click_handler(); });
 		}
 		// The replace handler is installed only while the overlay is shown, and it is cleared in
 		// hide_children.

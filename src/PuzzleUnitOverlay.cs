@@ -35,7 +35,7 @@ public class PuzzleUnitOverlay : PuzzleOverlayBase {
         weapons = new List(new object[]{GetChild("Weapon_0"), GetChild("Weapon_1"), GetChild("Weapon_2")}, true);
     }
 
-    public override string comment {
+    public virtual string comment {
         get { return master.localizedComment; }
     }
 
@@ -57,7 +57,7 @@ public class PuzzleUnitOverlay : PuzzleOverlayBase {
         }
     }
 
-    public override float baseDelay {
+    public virtual float baseDelay {
         get {
             return 0.5f;
         }
@@ -111,7 +111,7 @@ public class PuzzleUnitOverlay : PuzzleOverlayBase {
         }
     }
 
-    public override Vector3 random_force() {
+    public virtual Vector3 random_force() {
         float angle = UnityEngine.Random.Range(0, Mathf.PI * 2.0f);
         float speed = UnityEngine.Random.Range(40.0f, 90.0f);
         var vx = speed * Mathf.Cos(angle);
@@ -146,7 +146,7 @@ public class PuzzleUnitOverlay : PuzzleOverlayBase {
         }
     }
 
-    public override Vector3 destination() {
+    public virtual Vector3 destination() {
         return new Vector3(-152, 97, 0);
     }
     

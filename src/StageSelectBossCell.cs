@@ -7,7 +7,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
-using I18N = I18NModule;
 
 
 [Serializable]
@@ -40,7 +39,7 @@ public class StageSelectBossCell : StageSelectCell {
 
         // Sprite names use underscores for spaces, e.g. "Big Eye" becomes "character_Big_Eye".
         image_sprite.spriteName = "character_" + this.name.Replace(" ", "_");
-        name_label.text         = I18N._(this.name);
+        name_label.text         = I18NModule._(this.name);
 
         if (BooM.ToBool(leader_board_id)) {
           turn_record_active = true;
@@ -72,7 +71,7 @@ public class StageSelectBossCell : StageSelectCell {
 
       // Only a real, positive rank and score are shown; otherwise the label stays empty.
       if (rank > 0 && value > 0)
-        rank_label.text = I18N._("Turn %0 (#%1)", BooM.op_Modulus("{0:#,0}", new long[] {value}), BooM.op_Modulus("{0:#,0}", new int[] {rank}));
+        rank_label.text = I18NModule._("Turn %0 (#%1)", BooM.op_Modulus("{0:#,0}", new long[] {value}), BooM.op_Modulus("{0:#,0}", new int[] {rank}));
     }
   }
 

@@ -6,7 +6,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 
 [Serializable]
@@ -18,7 +17,7 @@ public class StageSelectCell : OverlayLabeledButtonCell {
   /// <summary>
   /// Setting the number also replaces the label text with the localized "Stage N".
   /// </summary>
-  public int stageNumber { get { return stage_number; } set { stage_number = value; labelText = I18N._("Stage %0", new System.Text.StringBuilder().Append(value).ToString()); } }
+  public int stageNumber { get { return stage_number; } set { stage_number = value; labelText = I18NModule._("Stage %0", new System.Text.StringBuilder().Append(value).ToString()); } }
 
 
   public override void Awake() {
@@ -126,7 +125,7 @@ public class StageSelectCell : OverlayLabeledButtonCell {
     return this;
   }
   public StageSelectCell ClickHandler(ClickHandlerNoArgument f) {
-    clickHandler = f;
+    clickHandler = c => f();
     return this;
   }
 }

@@ -6,7 +6,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 
 /// <summary>

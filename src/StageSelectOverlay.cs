@@ -7,7 +7,6 @@ using BooM = Boo.Lang.Runtime.RuntimeServices;
 
 using UnityEngine;
 
-using I18N = I18NModule;
 
 
 [Serializable]
@@ -18,7 +17,7 @@ public class StageSelectOverlay : OverlayBase {
   protected bool to_be_close;
 
   public override void Prepare() {
-    header(make_label(I18N._("JOURNEY")));
+    header(make_label(I18NModule._("JOURNEY")));
 
     float cells_height_up_to_current_stage = 0;
 
@@ -84,10 +83,10 @@ public class StageSelectOverlay : OverlayBase {
     } else
       cell.ClickHandler(delegate {
         if (i == Player.stage)
-          PresentMessage(I18N._("You are here."));
+          PresentMessage(I18NModule._("You are here."));
 
         else if (isRPGStage)
-          PresentConfirm(I18N._("Are you sure to want to go to Stage %0?\n\n*Tiles will be reset.",  new StringBuilder().Append(i).ToString())).ConfirmHandler(delegate(ConfirmOverlay o, bool positive) {
+          PresentConfirm(I18NModule._("Are you sure to want to go to Stage %0?\n\n*Tiles will be reset.",  new StringBuilder().Append(i).ToString())).ConfirmHandler(delegate(ConfirmOverlay o, bool positive) {
             if (positive) {
               // Resets to the chosen stage and reloads the scene so the new state is loaded.
               Player.ResetStage(i);
@@ -97,7 +96,7 @@ public class StageSelectOverlay : OverlayBase {
           } );
 
         else
-          PresentMessage(I18N._("Stage %0 is locked.",  new StringBuilder().Append(i).ToString()));
+          PresentMessage(I18NModule._("Stage %0 is locked.",  new StringBuilder().Append(i).ToString()));
 
       } );
 

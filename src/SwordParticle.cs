@@ -1,11 +1,6 @@
 using System;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 
-using GameConfig=GlobalElement.GameConfigManager;
-using GameDataIndex=GlobalElement.GameDataIndex;
-using GlobalConfig=GlobalElement.GlobalConfigHelper;
-using Spine;
 
 [Serializable]
 public class SwordParticle:MenuMonoBehaviour{

@@ -7,15 +7,17 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 
 
-[System.Serializable]
 public partial class Unit
 {
-	[Serializable]
-	internal sealed partial class hh : GenericGenerator<int>
+	internal sealed partial class AtkBonusGenerator : GenericGenerator<int>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<int>, System.ICloneable
 		{
+			protected Unit adw;
+			protected IEnumerator adx;
+			protected int ady;
+			
 			public Enumerator (Unit unit)
 			{
 				adw = unit;
@@ -68,12 +70,15 @@ public partial class Unit
 		}
 	}
 	
-	[Serializable]
-	internal sealed partial class hi : GenericGenerator<int>
+	internal sealed partial class LevelCapGenerator : GenericGenerator<int>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<int>, System.ICloneable
 		{
+			protected Unit aea;
+			protected IEnumerator aeb;
+			protected int aec;
+			
 			public Enumerator (Unit unit)
 			{
 				aea = unit;

@@ -119,7 +119,7 @@ public class UnitLayer : GridLayer<UnitCell, Unit>
 										MenuMonoBehaviour.TweenY(cell.gameObject, 0.4f + UnityEngine.Random.Range(0.0f, 0.10f), 0)
 								),
 								true,
-								adjust_depth_closure(cell.gameObject)
+								new CompilerGenerated.jo(adjust_depth_closure(cell.gameObject))
 						);
 				}
 		}

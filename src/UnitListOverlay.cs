@@ -7,15 +7,16 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 
-[System.Serializable]
-public class UnitListOverlay : OverlayBase
+public partial class UnitListOverlay : OverlayBase
 {
-	[Serializable]
-	internal sealed partial class ca : GenericGenerator<UnitMaster>
+	internal sealed partial class AllGodMasters : GenericGenerator<UnitMaster>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, System.Collections.Generic.IEnumerator<UnitMaster>, System.ICloneable
 		{
+			protected IEnumerator ri;
+			protected UnitMaster rj;
+			
 			public Enumerator ()
 			{
 				Reset ();

@@ -5,12 +5,13 @@ using System.Collections.Generic;
 [Serializable]
 public partial class UnitSkill : BaconMonoBehaviour
 {
-	[Serializable]
-	internal sealed partial class BombPieceGenerator : Boo.Lang.GenericGenerator<Piece>
+	internal sealed partial class BombGenerator : Boo.Lang.GenericGenerator<Piece>
 	{
 		[Serializable]
 		internal partial class Enumerator : IDisposable, IEnumerator<Piece>, ICloneable
 		{
+			protected IEnumerator<Piece> ahx;
+			protected Piece ahy;
 			/// <summary>
 			/// Yields every piece from Piece.FindAll with isBomb set, in the order FindAll returns
 			/// them.

@@ -5,7 +5,6 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using Util;
 
-[Serializable]
 public partial class UnitSkill : BaconMonoBehaviour
 {
     [NonSerialized]

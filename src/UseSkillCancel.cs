@@ -1,12 +1,7 @@
 using System;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using GameConfig=GlobalElement.GameConfigManager;
-using GameDataIndex=GlobalElement.GameDataIndex;
-using GlobalConfig=GlobalElement.GlobalConfigHelper;
-using Spine;
 
 [Serializable]
 public class UseSkillCancel:MenuMonoBehaviour{

@@ -1,13 +1,8 @@
 using System;
 using System.Text;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using GameConfig=GlobalElement.GameConfigManager;
-using GameDataIndex=GlobalElement.GameDataIndex;
-using GlobalConfig=GlobalElement.GlobalConfigHelper;
-using Spine;
 
 [Serializable]
 public class UseSkillConfirm:MenuMonoBehaviour{

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using strange.extensions.mediation.impl;
 using UnityEngine;
 using System.Runtime.InteropServices;
 
-using GameConfig=GlobalElement.GameConfigManager;
-using GameDataIndex=GlobalElement.GameDataIndex;
-using GlobalConfig=GlobalElement.GlobalConfigHelper;
-using Spine;
 
 [Serializable]
 public class WarningBalloon:MenuMonoBehaviour{

@@ -80,6 +80,10 @@ public static void FirstShare(string mode)
 add("first_share_when_cleared_a_stage", mode == "cleared_a_stage");
 add("first_share_when_collected_a_god", mode == "collected_a_god");
 }
+public static void FirstTry(string mode)
+{
+add("first_" + mode, true);
+}
 public static void add(string name, bool is_achieved)
 {
 // A false flag is a no-op; achievements are only ever added here, never revoked.

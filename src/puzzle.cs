@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Boo.Lang;
 using Boo.Lang.Runtime;
 
-[Serializable]
 public partial class Puzzle : BaconMonoBehaviour
 {
 	protected BaconText score;

@@ -271,7 +271,7 @@ public partial class UnitListOverlay : OverlayBase
             float current_scroll_amount = t.scrollAmount;
             bool is_it_deployd = !((u == null)) && ((Player.HasUnit((u).name)));
             PuzzleUnitDetailOverlay unit_detail = MenuMonoBehaviour.PresentPuzzleOverlay<PuzzleUnitDetailOverlay>(o => o.Unit(u).IsDeployed(is_it_deployd).Master(m).UseMoving(false));
-            (unit_detail).closeHandler = () =>
+            (unit_detail).closeHandler = delegate
             {
                 // The list only reopens if the detail view closed without performing an action.
                 if (!((unit_detail).isPerformedAction))MenuMonoBehaviour.PresentOverlay<UnitListOverlay>(o => o.scrollAmount = current_scroll_amount);

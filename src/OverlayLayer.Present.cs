@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+
+public partial class OverlayLayer {
+  /// <summary>
+  /// Puts a background and a new T under the layer, then runs Initialize, init, Prepare and Show. The
+  /// first overlay stops the puzzle's touch and pauses the player; dismiss_at gives both back.
+  /// </summary>
+  public T Present<T>(bool animated, Func<T, object> init) where T : OverlayBase {
+    if (overlaies.Count == 0) {
+      PuzzleController puzzle_controller = GetPuzzleController();
+      if (puzzle_controller != null && puzzle_controller.isTouchEnable) {
+        puzzle_controller.isTouchEnable = false;
+        puzzle_controller_touch_enabled = true;
+      }
+      player_pausing   = Player.isPausing;
+      Player.isPausing = true;
+    }
+
+    GameObject background = create_under(gameObject, backgroundPrefab, "OverlayBackground");
+    Animate(EaseOutSine(FromA(TweenA(background, 0.4f, 1), 0)), animated);
+    T overlay = component<T>(create_under(gameObject, overlayPrefab, typeof(T).Name));
+    backgrounds.Add(background);
+    overlaies.Add(overlay);
+
+    overlay.closeRequestedHandler = overlay_close_requested_handler;
+    overlay.Initialize();
+    if (init != null) init(overlay);
+    overlay.Prepare();
+    overlay.Show(animated);
+    return overlay;
+  }
+}

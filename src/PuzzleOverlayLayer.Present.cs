@@ -1,0 +1,31 @@
+public partial class PuzzleOverlayLayer {
+  /// <summary>
+  /// Like OverlayLayer.Present; the background stays hidden until the overlay asks for it after its
+  /// backgroundDelay.
+  /// </summary>
+  public T Present<T>(bool animated, CompilerGenerated.jp init) where T : PuzzleOverlayBase {
+    if (overlaies.Count == 0) {
+      PuzzleController puzzle_controller = GetPuzzleController();
+      if (puzzle_controller != null && puzzle_controller.isTouchEnable) {
+        puzzle_controller.isTouchEnable = false;
+        puzzle_controller_touch_enabled = true;
+      }
+      player_pausing = Player.isPausing;
+      Player.isPausing = true;
+    }
+    BackgroundClosure c = new BackgroundClosure();
+    c.background = create_under(gameObject, backgroundPrefab, "OverlayBackground");
+    c.animated = animated;
+    SetWidgetActive(c.background, false);
+    T overlay = component<T>(create_under(gameObject, null, typeof(T).Name));
+    backgrounds.Add(c.background);
+    overlaies.Add(overlay);
+    overlay.backgroundHandler = CompilerGenerated.lu.Adapt(new ShowBackgroundCallback(c).Invoke);
+    overlay.closeRequestedHandler = overlay_close_requested_handler;
+    overlay.Initialize();
+    if (init != null) init(overlay);
+    overlay.Prepare();
+    overlay.Show(animated);
+    return overlay;
+  }
+}

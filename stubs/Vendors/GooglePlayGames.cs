@@ -1,0 +1,22 @@
+// Stand-in for the Google Play Games sign-in plug-in (GooglePlayGames): Activate makes it the engine's
+// Social.Active platform. No sign-in service is reached, so its local user stays signed out
+// (authentication reports failure).
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : Local
+    {
+        public static bool DebugLogEnabled { get; set; }
+        // Set by Activate; null until then.
+        public static PlayGamesPlatform Instance { get; private set; }
+
+        public static PlayGamesPlatform Activate()
+        {
+            if (Instance == null) Instance = new PlayGamesPlatform();
+            Social.Active = Instance;
+            return Instance;
+        }
+    }
+}

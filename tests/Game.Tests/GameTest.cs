@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts each test on a fresh engine, with its own player-prefs folder, through the host's scenes.
+public abstract class GameTest {
+  protected GameTest() {
+    Engine.quiet = true;
+    Debug.isDebugBuild = false;
+    Engine.language = "en";
+    Engine.prefsFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    Engine.Reset();
+    Engine.onLoadLevel = Scenes.Build;
+    PuzzleEvent.Clear();
+  }
+
+  // The start-up from the "AutoLogin" scene until the game has loaded "Menu".
+  protected static void StartUp() {
+    Application.LoadLevel("AutoLogin");
+    for (int i = 0; i < 600 && Application.loadedLevelName != "Menu"; i++) Engine.Step();
+    Assert.Equal("Menu", Application.loadedLevelName);
+  }
+
+  // Restarts the engine on the same prefs folder, as a second run of the game would.
+  protected static void Restart() {
+    Engine.Reset();
+    PuzzleEvent.Clear();
+  }
+}
