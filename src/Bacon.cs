@@ -196,7 +196,6 @@ public class BaconText : BaconPlain
 public class BaconTexture : BaconPlain
 {
 	public string textureName;
-	public Texture texture;
 
 	// componentType is BaconTexture or a subclass of it (e.g. Piece).
 	public static BaconTexture Create(BaconPlain parent, string texname, Type componentType)
@@ -206,11 +205,10 @@ public class BaconTexture : BaconPlain
 		return texture;
 	}
 
-	// Missing art loads as null, which is tolerated.
+	// The art itself is missing; the name is the piece's look.
 	public void SetTexture(string name)
 	{
 		textureName = name;
-		texture = Resources.Load(name) as Texture;
 	}
 
 	public virtual void SetLine(int x, int y)
@@ -224,9 +222,8 @@ public class BaconTouch
 	public bool isMoved;
 	public bool isEnded;
 	public Vector2 position;
-	public Vector2 screenPosition;
 
-	// touches[0] always exists: with no finger down it is an idle touch, so per-frame code can read it.
+	// Screen positions. touches[0] always exists: with no finger down it is an idle touch, so per-frame code can read it.
 	public static BaconTouch[] touches
 	{
 		get
@@ -234,7 +231,6 @@ public class BaconTouch
 			Touch[] all = Input.touches;
 			BaconTouch[] result = new BaconTouch[Math.Max(1, all.Length)];
 			result[0] = new BaconTouch();
-			float scale = 1136f / Screen.height;
 			for (int i = 0; i < all.Length; i++)
 			{
 				Touch t = all[i];
@@ -242,8 +238,7 @@ public class BaconTouch
 				bt.isBegan = t.phase == TouchPhase.Began;
 				bt.isMoved = t.phase == TouchPhase.Moved;
 				bt.isEnded = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled;
-				bt.screenPosition = t.position;
-				bt.position = new Vector2(320f + (t.position.x - Screen.width / 2f) * scale, (Screen.height - t.position.y) * scale);
+				bt.position = t.position;
 			}
 			return result;
 		}

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public partial class OverlayLayer {
   /// <summary>
-  /// Puts a background and a new T under the layer, then runs Initialize, init, Prepare and Show. The
-  /// first overlay stops the puzzle's touch and pauses the player; dismiss_at gives both back.
+  /// Puts a new T with its background under the layer, then runs Initialize, init, Prepare and Show.
+  /// The first overlay stops the puzzle's touch and pauses the player; dismiss_at gives both back.
   /// </summary>
   public T Present<T>(bool animated, Func<T, object> init) where T : OverlayBase {
     if (overlaies.Count == 0) {
@@ -17,9 +17,10 @@ public partial class OverlayLayer {
       Player.isPausing = true;
     }
 
-    GameObject background = create_under(gameObject, backgroundPrefab, "OverlayBackground");
-    Animate(EaseOutSine(FromA(TweenA(background, 0.4f, 1), 0)), animated);
     T overlay = component<T>(create_under(gameObject, overlayPrefab, typeof(T).Name));
+    // Under the overlay, so it goes with the overlay once dismiss_at's fade is over.
+    GameObject background = create_under(overlay.gameObject, backgroundPrefab, "OverlayBackground");
+    Animate(EaseOutSine(FromA(TweenA(background, 0.4f, 1), 0)), animated);
     backgrounds.Add(background);
     overlaies.Add(overlay);
 

@@ -121,7 +121,7 @@ public partial class PieceController
 	}
 
 	// Once no piece waits to be deleted, each column falls to row 0 (the bottom) and PieceGenerator
-	// fills the cells left above.
+	// fills the cells left above with the drops of the player's stage.
 	public void act_pack_piece()
 	{
 		if (actionTimer < pack_wait)
@@ -137,6 +137,7 @@ public partial class PieceController
 		}
 		pack_wait = 0f;
 		GameParam.bottomUpTime = 0f;
+		PuzzleStatus.Init(Player.stage, PuzzleStatus.lv);
 		List fresh = new List();
 		for (int x = 0; x < BasicPiece.MAXX; x++)
 		{
@@ -179,7 +180,8 @@ public partial class PieceController
 		}
 	}
 
-	// Once at rest the board is saved and waits for input; a settled sword stack opens tutorial step 3.
+	// Once at rest the board is saved and waits for input; the first settled move opens tutorial step 3,
+	// from which the opening swords can be tapped (stage 0 drops no more of them).
 	public void act_settle()
 	{
 		if (!is_stable)
@@ -187,7 +189,7 @@ public partial class PieceController
 			return;
 		}
 		Piece.ResetBurstBombCount();
-		if (tutorial_level == 2)
+		if (tutorial_level >= 1)
 		{
 			tutorial_levelup(3);
 		}
@@ -205,7 +207,7 @@ public partial class PieceController
 		delete_connection(true);
 		foreach (Piece piece in Piece.FindAll())
 		{
-			piece.Delete("escape", piece);
+			piece.Delete("burst", piece);
 		}
 		update_action(new Action(act_pack_piece));
 	}
@@ -217,29 +219,20 @@ public partial class PieceController
 		GameParam.bottomUpTime = 0f;
 		delete_connection(false);
 		ij top = new ij();
-		for (int x = 0; !top.agb && x < BasicPiece.MAXX; x++)
+		top.agb = Piece.Find(0, BasicPiece.MAXY - 1);
+		foreach (Piece piece in new List(new RowPieceGenerator(top)))
 		{
-			top.agb = Piece.Find(x, BasicPiece.MAXY - 1);
-		}
-		if (top.agb)
-		{
-			foreach (Piece piece in new List(new RowPieceGenerator(top)))
-			{
-				piece.Delete("bottom_up", piece);
-			}
+			piece.Delete("burst", piece);
 		}
 		for (int x = 0; x < BasicPiece.MAXX; x++)
 		{
 			ij column = new ij();
 			column.agb = Piece.Find(x, 0);
-			if (column.agb)
+			List pieces = new List(new ColumnPieceGenerator(column));
+			for (int i = pieces.Count - 1; i >= 0; i--)
 			{
-				List pieces = new List(new ColumnPieceGenerator(column));
-				for (int i = pieces.Count - 1; i >= 0; i--)
-				{
-					Piece piece = (Piece)pieces[i];
-					piece.SetLine(x, piece.lineY + 1);
-				}
+				Piece piece = (Piece)pieces[i];
+				piece.SetLine(x, piece.lineY + 1);
 			}
 			Piece.CreateWithOffset(piece_root, PieceGenerator.Pop(), x, 0, new Vector3(0f, BasicPiece.WIDTH, 0f));
 		}
@@ -283,7 +276,7 @@ public partial class PieceController
 	// The piece whose cell is under the touch, seen through the PieceCamera.
 	protected Piece touching_piece(BaconTouch bt)
 	{
-		Vector3 p = piece_root.transform.InverseTransformPoint(GameObject.Find("PieceCamera").camera.ScreenToWorldPoint(bt.screenPosition));
+		Vector3 p = piece_root.transform.InverseTransformPoint(GameObject.Find("PieceCamera").camera.ScreenToWorldPoint(bt.position));
 		foreach (Piece piece in Piece.FindAll())
 		{
 			Vector3 d = piece.targetPosition - p;

@@ -71,6 +71,7 @@ public class PuzzleCongratulationsOverlay:PuzzleOverlayBase{
     title.GetComponent<UILabel>().text=I18NModule._("CONGRATULATIONS!");
 
     high_score_title.GetComponent<UILabel>().text=I18NModule._("HIGH SCORE");
+    high_score.GetComponent<UILabel>().text=string.Format("{0:#,0}",Player.highScore);
 
     // Stage 0 or less is treated as the opening stage and gets a fixed title instead of a number.
     if(stageNumber>0)monster_name_label.text=I18NModule._("Destroyed Stage %0 : %1",new object[]{new StringBuilder(stageNumber.ToString()).ToString(),monster.localizedName});

@@ -1,7 +1,7 @@
 public partial class PuzzleOverlayLayer {
   /// <summary>
-  /// Like OverlayLayer.Present; the background stays hidden until the overlay asks for it after its
-  /// backgroundDelay.
+  /// Like OverlayLayer.Present; the background (under the overlay) stays hidden until the overlay
+  /// asks for it after its backgroundDelay.
   /// </summary>
   public T Present<T>(bool animated, CompilerGenerated.jp init) where T : PuzzleOverlayBase {
     if (overlaies.Count == 0) {
@@ -13,11 +13,11 @@ public partial class PuzzleOverlayLayer {
       player_pausing = Player.isPausing;
       Player.isPausing = true;
     }
+    T overlay = component<T>(create_under(gameObject, null, typeof(T).Name));
     BackgroundClosure c = new BackgroundClosure();
-    c.background = create_under(gameObject, backgroundPrefab, "OverlayBackground");
+    c.background = create_under(overlay.gameObject, backgroundPrefab, "OverlayBackground");
     c.animated = animated;
     SetWidgetActive(c.background, false);
-    T overlay = component<T>(create_under(gameObject, null, typeof(T).Name));
     backgrounds.Add(c.background);
     overlaies.Add(overlay);
     overlay.backgroundHandler = CompilerGenerated.lu.Adapt(new ShowBackgroundCallback(c).Invoke);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the sound effects (Resources sound/ses/&lt;name&gt;) through the AudioSource of one
-/// "SoundEffector" object, made on first use. A missing clip plays nothing.
+/// "SoundEffector" object, made on first use. A missing clip plays as null, which sounds nothing.
 /// </summary>
 [Serializable]
 public class SoundEffector : MonoBehaviour {
@@ -13,7 +13,6 @@ public class SoundEffector : MonoBehaviour {
   public static void Play(string se) {
     if (isMute) return;
     AudioClip clip = Resources.Load("sound/ses/" + se) as AudioClip;
-    if (clip == null) return;
     if (!instance) {
       GameObject g = new GameObject("SoundEffector");
       DontDestroyOnLoad(g);

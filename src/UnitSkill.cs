@@ -303,7 +303,7 @@ public partial class UnitSkill : BaconMonoBehaviour
         {
             // The caster is left out of the reported list, but the loop below advances every unit,
             // the caster included.
-            if ( !RuntimeServices.EqualityOperator(other, u) && other.coolDownCount > 0 )
+            if ( other != null && !RuntimeServices.EqualityOperator(other, u) && other.coolDownCount > 0 )
             {
                 affected.Add(other);
             }

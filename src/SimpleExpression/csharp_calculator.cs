@@ -216,6 +216,7 @@ else if ((index__ = "+-".IndexOf(c__)) != -1 && Char.IsNumber(_str[checked(pos__
 {
 token__ = c__.ToString();
 type__ = Scanner.Mode.NUMBER;
+isFloat__ = false;
 pos__ = checked(pos__ + 1);
 }
 else if ((index__ = "()+-*/".IndexOf(c__)) != -1)

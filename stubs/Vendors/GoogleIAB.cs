@@ -88,4 +88,13 @@ public class GoogleIABManager : MonoBehaviour
     {
         for (int n = pending.Count; n > 0; n--) pending.Dequeue()();
     }
+
+    // Only Engine.Reset (a new run) ends the manager; the listeners of the old run go with it.
+    void OnDestroy()
+    {
+        billingSupportedEvent = null;
+        billingNotSupportedEvent = queryInventoryFailedEvent = purchaseFailedEvent = null;
+        queryInventorySucceededEvent = null;
+        purchaseSucceededEvent = null;
+    }
 }

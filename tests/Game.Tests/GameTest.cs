@@ -15,6 +15,7 @@ public abstract class GameTest {
     Engine.Reset();
     Engine.onLoadLevel = Scenes.Build;
     PuzzleEvent.Clear();
+    Player.isPausing = false;   // a new run starts unpaused; the engine's reset keeps the game's statics
   }
 
   // The start-up from the "AutoLogin" scene until the game has loaded "Menu".
