@@ -159,7 +159,7 @@ public partial class CollectPieceController : PieceController
                                 List lv6 = touched_piece.Collect("collected", touched_piece);
                                 // Stack sizes are read before scoring, while each collected piece
                                 // still holds its own count.
-                                List lv7 = new List(zip_counts(lv6));
+                                List lv7 = new List(new hv(new hu { aey = lv6 }));
                                 List lv8 = lv7;
                                 rec_score(touched_piece, lv6, lv8);
                                 piece_sound(touched_piece);
@@ -551,6 +551,6 @@ public partial class CollectPieceController : PieceController
 
     private static IEnumerable<int> zip_counts(List pieces)
     {
-        return new hv(new hu { aey = pieces });
+        foreach (Piece piece in pieces) yield return piece.zipCount;
     }
 }

@@ -258,12 +258,15 @@ public partial class GameParam
 
 		static public bool HasUnit(List units, string name)
 		{
-				return new List(has_unit_t(units, name)).Count > 0;
+				return new List(new hg(new hf { adn = units, ado = name })).Count > 0;
 		}
 
 		static private IEnumerable<Unit> has_unit_t(List units, string name)
 		{
-				return new hg(new hf { adn = units, ado = name });
+				foreach (Unit u in units)
+				{
+						if (u.name == name) yield return u;
+				}
 		}
 
 		/// <summary>

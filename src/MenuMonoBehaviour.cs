@@ -112,6 +112,15 @@ public class MenuMonoBehaviour : MonoBehaviour {
     return g;
   }
 
+  // A layer's first overlay stops the puzzle's touch and pauses the player, saying what to give back.
+  protected static void pause_puzzle(out bool touch_was_enabled, out bool was_pausing) {
+    PuzzleController puzzle_controller = GetPuzzleController();
+    touch_was_enabled = puzzle_controller != null && puzzle_controller.isTouchEnable;
+    if (touch_was_enabled) puzzle_controller.isTouchEnable = false;
+    was_pausing = Player.isPausing;
+    Player.isPausing = true;
+  }
+
   protected static T component<T>(GameObject g) where T : Component {
     T c = g.GetComponent<T>();
     return c != null ? c : g.AddComponent<T>();

@@ -7,15 +7,7 @@ public partial class OverlayLayer {
   /// The first overlay stops the puzzle's touch and pauses the player; dismiss_at gives both back.
   /// </summary>
   public T Present<T>(bool animated, Func<T, object> init) where T : OverlayBase {
-    if (overlaies.Count == 0) {
-      PuzzleController puzzle_controller = GetPuzzleController();
-      if (puzzle_controller != null && puzzle_controller.isTouchEnable) {
-        puzzle_controller.isTouchEnable = false;
-        puzzle_controller_touch_enabled = true;
-      }
-      player_pausing   = Player.isPausing;
-      Player.isPausing = true;
-    }
+    if (overlaies.Count == 0) pause_puzzle(out puzzle_controller_touch_enabled, out player_pausing);
 
     T overlay = component<T>(create_under(gameObject, overlayPrefab, typeof(T).Name));
     // Under the overlay, so it goes with the overlay once dismiss_at's fade is over.

@@ -4,15 +4,7 @@ public partial class PuzzleOverlayLayer {
   /// asks for it after its backgroundDelay.
   /// </summary>
   public T Present<T>(bool animated, CompilerGenerated.jp init) where T : PuzzleOverlayBase {
-    if (overlaies.Count == 0) {
-      PuzzleController puzzle_controller = GetPuzzleController();
-      if (puzzle_controller != null && puzzle_controller.isTouchEnable) {
-        puzzle_controller.isTouchEnable = false;
-        puzzle_controller_touch_enabled = true;
-      }
-      player_pausing = Player.isPausing;
-      Player.isPausing = true;
-    }
+    if (overlaies.Count == 0) pause_puzzle(out puzzle_controller_touch_enabled, out player_pausing);
     T overlay = component<T>(create_under(gameObject, null, typeof(T).Name));
     BackgroundClosure c = new BackgroundClosure();
     c.background = create_under(overlay.gameObject, backgroundPrefab, "OverlayBackground");

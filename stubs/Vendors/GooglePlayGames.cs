@@ -6,7 +6,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform : Local
+    public class PlayGamesPlatform : Local, ILocalUser
     {
         public static bool DebugLogEnabled { get; set; }
         // Set by Activate; null until then.
@@ -16,7 +16,14 @@ namespace GooglePlayGames
         {
             if (Instance == null) Instance = new PlayGamesPlatform();
             Social.Active = Instance;
+            Debug.Log("PlayGamesPlatform: activated");
             return Instance;
+        }
+
+        public new void Authenticate(System.Action<bool> callback)
+        {
+            Debug.Log("PlayGamesPlatform: sign-in refused, the player stays signed out");
+            base.Authenticate(callback);
         }
     }
 }

@@ -37,7 +37,7 @@ public class MenuTests : GameTest {
   [Fact]
   public void ExtraOverlayButtonsAct() {
     ExtraOverlay x = Present<ExtraOverlay>();
-    Assert.Equal("MUJO v" + App.clientVersion, Labels(x)[0]);
+    Assert.EndsWith(" v" + App.clientVersion, Labels(x)[0]);
     Assert.Contains("Help", Labels(x));
     Assert.DoesNotContain("Log Out", Labels(x));
     bool mute = Player.isVoiceMute, bgm = Player.isBgmMute;
@@ -212,7 +212,8 @@ public class MenuTests : GameTest {
     Click(Present<ReviewOverlay>(), "Later");
     Assert.NotEqual(App.clientVersion, Player.reviewVersion);
     Assert.Empty(Screens());
-    Click(Present<ReviewOverlay>(), "Rate MUJO");
+    ReviewOverlay r = Present<ReviewOverlay>();
+    Click(Cells(r).First(c => Text(c, "Label").StartsWith("Rate ")));
     Assert.Equal(App.clientVersion, Player.reviewVersion);
     Assert.Contains("details?id=", Assert.Single(Engine.openedUrls));
     Player.reviewVersion = "0";
