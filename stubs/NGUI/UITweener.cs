@@ -13,10 +13,8 @@ public abstract class UITweener : MonoBehaviour, IDescribe
 		EaseInSine, EaseOutSine, EaseInOutSine, EaseInCubic, EaseOutCubic, EaseInBack, EaseOutBack,
 		EaseInExpo, EaseOutExpo, EaseOutElastic, EaseOutBounce
 	}
-	public enum Style { Once }
 
 	public Method method = Method.Linear;
-	public Style style = Style.Once;
 	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -51,15 +49,6 @@ public abstract class UITweener : MonoBehaviour, IDescribe
 
 	protected abstract void OnUpdate(float value, bool isFinished);
 
-	public void PlayForward() { enabled = true; }
-
-	public void ResetToBeginning()
-	{
-		started = false;
-		factor = 0f;
-		Sample(0f, false);
-	}
-
 	// Reuses the object's tween of that type (so a new tween replaces a running one) as a fresh one.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -68,7 +57,6 @@ public abstract class UITweener : MonoBehaviour, IDescribe
 		tw.duration = duration;
 		tw.delay = 0f;
 		tw.method = Method.Linear;
-		tw.style = Style.Once;
 		tw.onFinished.Clear();
 		tw.factor = 0f;
 		tw.started = false;

@@ -48,7 +48,6 @@ namespace UnityEngine {
 
   public static class Input {
     public static Touch[] touches { get { return Engine.touches; } }
-    public static int touchCount { get { return Engine.touches.Length; } }
   }
 
   public static class GUI {

@@ -9,7 +9,6 @@ namespace UnityEngine {
     internal class Data {
       public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
       public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-      public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
     }
     internal static Data data;
     static string loadedFrom;
@@ -28,13 +27,10 @@ namespace UnityEngine {
 
     public static string GetString(string key, string defaultValue = "") { return D.strings.TryGetValue(key, out var v) ? v : defaultValue; }
     public static int GetInt(string key, int defaultValue = 0) { return D.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-    public static float GetFloat(string key, float defaultValue = 0) { return D.floats.TryGetValue(key, out var v) ? v : defaultValue; }
     public static void SetString(string key, string value) { Remove(key); D.strings[key] = value; Save(); }
     public static void SetInt(string key, int value) { Remove(key); D.ints[key] = value; Save(); }
-    public static void SetFloat(string key, float value) { Remove(key); D.floats[key] = value; Save(); }
-    public static bool HasKey(string key) { return D.strings.ContainsKey(key) || D.ints.ContainsKey(key) || D.floats.ContainsKey(key); }
-    public static void DeleteKey(string key) { Remove(key); Save(); }
-    static void Remove(string key) { D.strings.Remove(key); D.ints.Remove(key); D.floats.Remove(key); }
+    public static bool HasKey(string key) { return D.strings.ContainsKey(key) || D.ints.ContainsKey(key); }
+    static void Remove(string key) { D.strings.Remove(key); D.ints.Remove(key); }
 
     public static void Save() {
       Directory.CreateDirectory(Engine.prefsFolder);

@@ -27,7 +27,6 @@ namespace UnityEngine {
         Engine.Refresh(gameObject);
       }
     }
-    public int childCount { get { return children.Count; } }
     public Transform GetChild(int index) { return children[index]; }
     public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
