@@ -104,7 +104,8 @@ public static class Board {
     else if (w[0] == "run" && w.Length > 1) Frames(float.Parse(w[1], CultureInfo.InvariantCulture));
     else if (w[0] == "gui" && w.Length > 1) { Engine.PressGUI(line.Trim().Substring(4)); Program.Step(); Program.Step(); Settle(); }
     else if (w[0] == "shot" && w.Length > 1) { PuzzleEvent.ShotLightning(w[1]); Settle(); }
-    else { Console.WriteLine("commands: tap x y | hold x y [seconds] | run seconds | shot damage|stack|cancel | gui label | quit"); return; }
+    else if (w[0] == "press" && w.Length > 1 && GameObject.Find(w[1])) { UICamera.Click(GameObject.Find(w[1])); Frames(1); }
+    else { Console.WriteLine("commands: tap x y | hold x y [seconds] | run seconds | shot damage|stack|cancel | gui label | press name | quit"); return; }
     Print();
   }
 
