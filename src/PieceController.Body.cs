@@ -49,8 +49,16 @@ public partial class PieceController
 		}
 	}
 
-	// At rest: no piece is moving, swapping, changing, or matched and waiting to be deleted.
+	// At rest: no piece is busy (matched, damaged, deleting), moving, swapping or changing.
 	protected bool is_stable
+	{
+		get
+		{
+			return !has_busy_piece && Piece.unstableCount == 0;
+		}
+	}
+
+	protected bool has_busy_piece
 	{
 		get
 		{
@@ -58,10 +66,10 @@ public partial class PieceController
 			{
 				if (piece.isBusy)
 				{
-					return false;
+					return true;
 				}
 			}
-			return Piece.unstableCount == 0;
+			return false;
 		}
 	}
 
@@ -124,16 +132,9 @@ public partial class PieceController
 	// fills the cells left above with the drops of the player's stage.
 	public void act_pack_piece()
 	{
-		if (actionTimer < pack_wait)
+		if (actionTimer < pack_wait || has_busy_piece)
 		{
 			return;
-		}
-		foreach (Piece piece in Piece.FindAll())
-		{
-			if (piece.isBusy)
-			{
-				return;
-			}
 		}
 		pack_wait = 0f;
 		GameParam.bottomUpTime = 0f;
