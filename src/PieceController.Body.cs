@@ -15,6 +15,8 @@ public partial class PieceController
 	protected bool is_touch_enable_force = true;
 	protected List connection;
 	protected float pack_wait;
+	// Rows pushed up since this board was built; the puzzle level follows it.
+	protected int bottom_up_count;
 
 	public string tacticsName
 	{
@@ -129,7 +131,7 @@ public partial class PieceController
 	}
 
 	// Once no piece waits to be deleted, each column falls to row 0 (the bottom) and PieceGenerator
-	// fills the cells left above with the drops of the player's stage.
+	// fills the cells left above with the drops of the player's stage and the board's puzzle level.
 	public void act_pack_piece()
 	{
 		if (actionTimer < pack_wait || has_busy_piece)
@@ -138,7 +140,7 @@ public partial class PieceController
 		}
 		pack_wait = 0f;
 		GameParam.bottomUpTime = 0f;
-		PuzzleStatus.Init(Player.stage, PuzzleStatus.lv);
+		PuzzleStatus.Init(Player.stage, GameParam.PuzzleLv(bottom_up_count));
 		List fresh = new List();
 		for (int x = 0; x < BasicPiece.MAXX; x++)
 		{
@@ -218,6 +220,7 @@ public partial class PieceController
 	public void BottomUp()
 	{
 		GameParam.bottomUpTime = 0f;
+		bottom_up_count++;
 		delete_connection(false);
 		ij top = new ij();
 		top.agb = Piece.Find(0, BasicPiece.MAXY - 1);

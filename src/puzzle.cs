@@ -157,9 +157,8 @@ public partial class Puzzle : BaconMonoBehaviour
 		List li = new List(_.each_units_for_menu());
 		Action<int> act = delegate(int i)
 		{
-			// Menu position i is used directly as an index into Player.units, so the listed
-			// entries must line up with that list.
-			Unit unit = Player.units[i];
+			// The list skips empty slots, so menu position i counts the filled slots only.
+			Unit unit = new List(GameParam.UNITS_WITHOUT_INIT_UNIT)[i] as Unit;
 			if (unit != null)
 			{
 				UnitSkill.Use(unit);

@@ -68,6 +68,8 @@ public static class Scenes {
       login.AddComponent<AutoLogin>();
     }
     if (level == "Menu") {
+      // First, so that its Awake drops the start-up's events before the scene's own load queues them.
+      Menu menu = new GameObject("Menu").AddComponent<Menu>();
       GameObject camera = new GameObject("PieceCamera");
       camera.AddComponent<Camera>();
       camera.transform.localPosition = new Vector3(0, 0, -10);
@@ -86,27 +88,108 @@ public static class Scenes {
       new GameObject("Puzzle").AddComponent<Puzzle>();
       new GameObject("PuzzleOverlayLayer").AddComponent<PuzzleOverlayLayer>();
       new GameObject("OverlayLayer").AddComponent<OverlayLayer>();
+      SceneButton("Extra", menu.extra_click_handler);
+      SceneButton("Pause", menu.pause_click_handler);
     }
+    if (level == "FetchPointBack") {
+      new GameObject("TapjoyUtil").AddComponent<TapjoyUtil>();
+      new GameObject("FetchPointBack").AddComponent<FetchPointBack>();
+    }
+  }
+
+  // A UI object whose click is the handler, with a hint that names it.
+  static void SceneButton(string name, CompilerGenerated.jo click) {
+    GameObject g = new GameObject(name);
+    g.AddComponent<UIWidget>();
+    g.AddComponent<Button>().clickHandler = click;
+    g.AddComponent<Hint>().hint = name;
   }
 }
 
 // The board from the console: a tap or hold on cell x y (x 0-7 from the left, y 0-6 from the bottom) is a touch
-// where that piece is drawn; after each command the frames run until the board is at rest, then it is printed.
+// where that piece is drawn, a press a touch on a UI object; after each command the frames run until the board is
+// at rest, then it is printed with the screens shown.
 public static class Board {
   static readonly string[] codes = { "gm", "e1", "e2", "e3", "sw", "p5", "p6", "p7", "p8", "al", "sb", "h*", "v*", "+*", "#*", "lt", "b0", "b1", "b2" };
-  static int events;
+  const string usage = "commands: tap x y | hold x y [seconds] | run seconds | press name|label [seconds] | god slot | shot damage|stack|cancel | offers points | pause | resume | gui label | quit";
 
   public static void Command(string line) {
     string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (w.Length == 0) return;
-    float f = w.Length > 3 ? float.Parse(w[3], CultureInfo.InvariantCulture) : 0.5f;
-    if ((w[0] == "tap" || w[0] == "hold") && w.Length > 2) Touch(int.Parse(w[1]), int.Parse(w[2]), w[0] == "tap" ? 0 : f);
-    else if (w[0] == "run" && w.Length > 1) Frames(float.Parse(w[1], CultureInfo.InvariantCulture));
-    else if (w[0] == "gui" && w.Length > 1) { Engine.PressGUI(line.Trim().Substring(4)); Program.Step(); Program.Step(); Settle(); }
-    else if (w[0] == "shot" && w.Length > 1) { PuzzleEvent.ShotLightning(w[1]); Settle(); }
-    else if (w[0] == "press" && w.Length > 1 && GameObject.Find(w[1])) { UICamera.Click(GameObject.Find(w[1])); Frames(1); }
-    else { Console.WriteLine("commands: tap x y | hold x y [seconds] | run seconds | shot damage|stack|cancel | gui label | press name | quit"); return; }
+    int x = 0, y = 0;
+    float f = 0.5f;
+    bool cell = w.Length > 2 && int.TryParse(w[1], out x) && int.TryParse(w[2], out y) && (w.Length < 4 || Number(w[3], out f));
+    if ((w[0] == "tap" || w[0] == "hold") && cell) Touch(x, y, w[0] == "tap" ? 0 : f);
+    else if (w[0] == "run" && w.Length > 1 && Number(w[1], out f)) Frames(f);
+    else if (w[0] == "press" && w.Length > 1) { if (!Press(w)) return; }
+    else if (w[0] == "god" && w.Length > 1 && int.TryParse(w[1], out x)) { if (!God(x)) return; }
+    else if (w[0] == "shot" && w.Length > 1) { if (!Shot(w[1])) return; }
+    else if (w[0] == "offers" && w.Length > 1 && int.TryParse(w[1], out x)) { if (!Offers(x)) return; }
+    else if (w[0] == "pause" || w[0] == "resume") {
+      Engine.ApplicationPause(w[0] == "pause");
+      Program.Step();
+      foreach (ELANNotification n in ELANManager.scheduled) Console.WriteLine("notification in " + n.delay + " s: " + n.message);
+    }
+    else if (w[0] == "gui" && w.Length > 1) { Engine.PressGUI(line.Trim().Substring(4)); Program.Step(); Program.Step(); Rest(); }
+    else { Console.WriteLine(usage); return; }
     Print();
+  }
+
+  static bool Number(string s, out float f) {
+    return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
+  }
+
+  // press <name or label> [seconds]: a named object, else the button cell of the topmost screen with that label.
+  static bool Press(string[] w) {
+    float seconds = 0;
+    int end = w.Length > 2 && Number(w[w.Length - 1], out seconds) ? w.Length - 1 : w.Length;
+    string name = string.Join(" ", w, 1, end - 1);
+    GameObject g = GameObject.Find(name);
+    if (!g) {
+      GameObject top = Screens().LastOrDefault();
+      g = top ? Cells(top).LastOrDefault(c => c.GetComponent<Button>() != null && Label(c) == name) : null;
+    }
+    if (!g) { Console.WriteLine("nothing named or labelled \"" + name + "\""); return false; }
+    UICamera.Press(g, true);
+    Frames(seconds);
+    if (seconds > 0) PrintHints();
+    UICamera.Press(g, false);
+    g.SendMessage("OnClick");
+    Frames(1);
+    Rest();
+    return true;
+  }
+
+  // A touch on the picture of the god in that slot.
+  static bool God(int slot) {
+    UnitLayer layer = GameObject.Find("UnitLayer")?.GetComponent<UnitLayer>();
+    if (layer == null || slot < 0 || slot >= Player.units.Length) { Console.WriteLine("no god slot " + slot); return false; }
+    UICamera.Click(layer.cell_at(slot).GetChild("UnitImage"));
+    Program.Step();
+    Rest();
+    return true;
+  }
+
+  // The lightning menu's own button for damage, stack or cancel.
+  static bool Shot(string mode) {
+    GameObject menu = GameObject.Find("LightningMenu");
+    GameObject button = menu ? Buttons(menu).FirstOrDefault(b => Kind(b) == mode) : null;
+    if (!button) { Console.WriteLine(menu ? "shot damage|stack|cancel" : "the lightning menu is not open"); return false; }
+    UICamera.Click(button);
+    Program.Step();
+    Rest();
+    return true;
+  }
+
+  // The player earns the points in the open offer wall and closes it; the game fetches them back.
+  static bool Offers(int points) {
+    if (!TapjoyPlugin.viewOpen) { Console.WriteLine("the offer wall is not open"); return false; }
+    TapjoyPlugin.EarnPoints(points);
+    TapjoyPlugin.CloseView();
+    for (int i = 0; i < 600 && Application.loadedLevelName != "Menu"; i++) Program.Step();
+    Frames(1);
+    Rest();
+    return true;
   }
 
   // Began, held (stationary) for the given time, ended; then frames until the board is playable again.
@@ -120,10 +203,10 @@ public static class Board {
     for (int n = seconds > 0 ? (int)(seconds / Engine.deltaTime + 1) : 0; n > 0; n--) { Engine.Touch(at, TouchPhase.Stationary); Program.Step(); }
     Engine.Touch(at, TouchPhase.Ended);
     Program.Step();
-    Settle();
+    Rest();
   }
 
-  // Up to 30 s, until the board is playable, the game pauses (the lightning menu) or there is no board.
+  // Up to 30 s, until the board is playable, the game pauses (a screen or the lightning menu) or there is no board.
   public static void Settle() {
     for (int i = 0; i < 1800 && !Player.isPausing; i++) {
       GameObject g = GameObject.Find("PuzzleController");
@@ -132,8 +215,41 @@ public static class Board {
     }
   }
 
+  // Settles the board, then lets a screen that came up finish coming in.
+  static void Rest() {
+    Settle();
+    if (Player.isPausing) Frames(1.5f);
+  }
+
   static void Frames(float seconds) {
     for (float t = 0; t < seconds; t += Engine.deltaTime) Program.Step();
+  }
+
+  // The screens shown, bottom to top: the puzzle overlays under the overlays.
+  static IEnumerable<GameObject> Screens() {
+    return new[] { "PuzzleOverlayLayer", "OverlayLayer" }.Select(GameObject.Find).Where(l => l)
+      .SelectMany(l => l.transform.Cast<Transform>()).Select(t => t.gameObject).Where(g => g.activeInHierarchy);
+  }
+
+  static IEnumerable<GameObject> Cells(GameObject screen) {
+    return screen.transform.Cast<Transform>().Select(t => t.gameObject).Where(c => c.activeInHierarchy && c.transform.Find("Label") != null);
+  }
+
+  static string Label(GameObject g) {
+    return g.transform.Find("Label").GetComponent<UILabel>().text.Replace('\n', ' ');
+  }
+
+  static IEnumerable<GameObject> Buttons(GameObject menu) {
+    return menu.transform.Cast<Transform>().Select(t => t.gameObject).Where(b => b.GetComponent<Button>() != null);
+  }
+
+  static string Kind(GameObject b) {
+    return b.GetComponent<LightningDelete>() ? "damage" : b.GetComponent<LightningStack>() ? "stack" : "cancel";
+  }
+
+  static void PrintHints() {
+    GameObject layer = GameObject.Find("HintLayer");
+    if (layer) foreach (Transform h in layer.transform) Console.WriteLine("hint: " + Label(h.gameObject));
   }
 
   public static void Print() {
@@ -155,11 +271,18 @@ public static class Board {
     }
     sb.Append("   ");
     for (int x = 0; x < BasicPiece.MAXX; x++) sb.Append(x.ToString().PadLeft(6));
-    var names = new List<string>();
-    if (PuzzleEvent.queue.Count < events) events = 0;
-    for (; events < PuzzleEvent.queue.Count; events++) names.Add((string)((Hashtable)PuzzleEvent.queue[events])["name"]);
-    sb.Append("\nevents:");
-    foreach (var g in names.GroupBy(n => n)) sb.Append(' ').Append(g.Key).Append(g.Count() > 1 ? " x" + g.Count() : "");
+    foreach (GameObject screen in Screens())
+      sb.Append("\nscreen ").Append(screen.name.Replace("(Clone)", "")).Append(": ").Append(string.Join(" | ", Cells(screen).Select(Label)));
+    GameObject menu = GameObject.Find("LightningMenu");
+    if (menu) {
+      sb.Append("\nlightning menu:");
+      foreach (GameObject b in Buttons(menu)) {
+        sb.Append(' ').Append(Kind(b));
+        GameObject inactive = b.GetChild("InactiveLabel");
+        if (!b.GetComponent<Button>().touchEnabled) sb.Append(" (").Append(inactive.GetComponent<UILabel>().text.Replace('\n', ' ')).Append(')');
+      }
+    }
     Console.WriteLine(sb.ToString());
+    PrintHints();
   }
 }

@@ -97,6 +97,11 @@ namespace UnityEngine {
       lastTouch = screenPos;
     }
 
+    // The device sends the game to the background (true) or brings it back (false): every active behaviour hears it.
+    public static void ApplicationPause(bool pause) {
+      foreach (var b in behaviours.ToArray()) if (b.isOn && !b.destroyed) Send(b, "OnApplicationPause", pause, true);
+    }
+
     // Presses the GUI.Button with this label during the next frame.
     public static void PressGUI(string label) { nextPresses.Add(label); }
 

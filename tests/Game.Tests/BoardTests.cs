@@ -5,7 +5,7 @@ using Xunit;
 
 // The board as the host plays it: touches where a piece is drawn (Board.Touch), frames until it is at rest.
 public class BoardTests : GameTest {
-  static void Ready() { StartUp(); Engine.Step(); Board.Settle(); }
+  static void Ready() { StartUp(menu: false); Engine.Step(); Board.Settle(); }
   static void Tap(Piece p) { Board.Touch(p.lineX, p.lineY, 0); }
   static void Paint(int color, int count, params int[] xy) {
     for (int i = 0; i < xy.Length; i += 2) { Piece p = Piece.Find(xy[i], xy[i + 1]); p.ChangeColor(color); p.zipCount = count; }

@@ -18,11 +18,13 @@ public abstract class GameTest {
     Player.isPausing = false;   // a new run starts unpaused; the engine's reset keeps the game's statics
   }
 
-  // The start-up from the "AutoLogin" scene until the game has loaded "Menu".
-  protected static void StartUp() {
+  // The start-up from the "AutoLogin" scene until the game has loaded "Menu". Without menu, the scene's Menu
+  // component is off before it starts: the events stay queued for the test to read, and no screen shows them.
+  protected static void StartUp(bool menu = true) {
     Application.LoadLevel("AutoLogin");
     for (int i = 0; i < 600 && Application.loadedLevelName != "Menu"; i++) Engine.Step();
     Assert.Equal("Menu", Application.loadedLevelName);
+    GameObject.Find("Menu").GetComponent<Menu>().enabled = menu;
   }
 
   // Restarts the engine on the same prefs folder, as a second run of the game would.

@@ -31,7 +31,7 @@ public class GodTests : GameTest {
   }
 
   static void Menu() {
-    StartUp();
+    StartUp(menu: false);
     Engine.Run(0.5f);
   }
 

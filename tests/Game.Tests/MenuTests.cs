@@ -6,7 +6,7 @@ using Xunit;
 // The menu screens, presented as the game presents them (MenuMonoBehaviour on the Menu scene's OverlayLayer)
 // and pressed through UICamera.Click.
 public class MenuTests : GameTest {
-  public MenuTests() { StartUp(); Engine.Run(1); }
+  public MenuTests() { StartUp(menu: false); Engine.Run(1); }
 
   static T Present<T>(System.Func<T, object> init = null) where T : OverlayBase {
     T o = MenuMonoBehaviour.PresentOverlay<T>(init);
