@@ -258,7 +258,7 @@ public static class Board {
     sb.Append("stage ").Append(Player.stage).Append("  ").Append(m.name).Append(" hp ").Append(m.hp).Append('/').Append(m.maxHp)
       .Append("  turns ").Append(m.turn).Append('/').Append(m.maxTurn).Append("  lightning ").Append(Player.lightning)
       .Append(" + free ").Append(Player.freeLightning).Append(Player.isLightningUnlocked ? "" : " (locked)")
-      .Append("  bottom-up ").Append((int)(100 * GameParam.bottomUpTimeScale)).Append("%\n");
+      .Append("  bottom-up ").Append((int)(100 * GameParam.bottomUpTimeScale)).Append("%  puzzle lv ").Append(PuzzleStatus.lv).Append('\n');
     foreach (Unit u in Player.units) if (u != null) sb.Append("god ").Append(u.name).Append('.').Append(u.lv).Append(':').Append(u.expScale).Append(" exp ").Append(u.exp).Append(" cool-down ").Append(u.coolDownCount).Append('\n');
     for (int y = BasicPiece.MAXY - 1; y >= 0; y--) {
       sb.Append(y).Append(" |");
@@ -273,6 +273,8 @@ public static class Board {
     for (int x = 0; x < BasicPiece.MAXX; x++) sb.Append(x.ToString().PadLeft(6));
     foreach (GameObject screen in Screens())
       sb.Append("\nscreen ").Append(screen.name.Replace("(Clone)", "")).Append(": ").Append(string.Join(" | ", Cells(screen).Select(Label)));
+    GameObject scene = GameObject.Find("Menu");
+    if (scene) foreach (Transform t in scene.transform) if (t.GetComponent<AchievementBanner>()) sb.Append("\nbanner: ").Append(Label(t.gameObject)).Append(" +").Append(t.gameObject.GetChild("Lightning").GetComponent<UILabel>().text);
     GameObject menu = GameObject.Find("LightningMenu");
     if (menu) {
       sb.Append("\nlightning menu:");

@@ -107,6 +107,22 @@ public class BoardTests : GameTest {
   }
 
   [Fact]
+  public void PushedUpRowsRaiseThePuzzleLevelAndSaboteursDropFromItsLevel() {
+    Ready();
+    Player.stage = GameEnv.const_int("saboteur_unlock_stage", 0);
+    PuzzleController board = MenuMonoBehaviour.GetPuzzleController();
+    for (int i = 1; i <= 37; i++) {
+      board.BottomUp();
+      Engine.Step();   // taken in the board's next Update
+      Board.Settle();
+      Assert.Equal(i / 10, PuzzleStatus.lv);
+      if (i == 30) Assert.DoesNotContain(Piece.FindAll(), p => p.IsA("saboteur"));   // below level 2 + 1 none drop
+    }
+    Assert.Equal(1, (int)PuzzleStatus.data["drop:saboteur"]);
+    Assert.Contains(Piece.FindAll(), p => p.IsA("saboteur"));
+  }
+
+  [Fact]
   public void FiredBombsClearTheirLines() {
     Ready();
     Player.PlaceUnit(0, "ares");   // fire_bomb

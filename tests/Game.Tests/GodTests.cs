@@ -152,6 +152,18 @@ public class GodTests : GameTest {
   }
 
   [Fact]
+  public void DebugMenuUsesTheGodItListsPastAnEmptySlot() {
+    Debug.isDebugBuild = true;
+    Menu();
+    Place(1, "iris");
+    Player.AddLightning(1);
+    Settle();
+    Engine.PressGUI("iris.1:0");
+    Engine.Step();
+    Assert.True(Player.units[1].coolDownCount > 0);
+  }
+
+  [Fact]
   public void EachKindOfSkillWorksOnTheBoard() {
     Menu();
     Player.AddLightning(100);
