@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +28,29 @@ public abstract class GameTest {
     Assert.Equal("Menu", Application.loadedLevelName);
     GameObject.Find("Menu").GetComponent<Menu>().enabled = menu;
   }
+
+  // The god slots and the two overlay layers of the Menu scene.
+  protected static readonly string[] roots = { "UnitLayer", "PuzzleOverlayLayer", "OverlayLayer" };
+
+  protected static IEnumerable<Transform> All(Transform t) {
+    yield return t;
+    foreach (Transform c in t) foreach (Transform d in All(c)) yield return d;
+  }
+
+  protected static IEnumerable<T> Under<T>(params string[] names) where T : Component {
+    return names.SelectMany(n => All(GameObject.Find(n).transform)).Select(t => t.GetComponent<T>()).Where(c => c != null && c.gameObject.activeInHierarchy);
+  }
+
+  protected static string Text(GameObject g, string child) { return MenuMonoBehaviour.GetChild(g, child).GetComponent<UILabel>().text; }
+
+  // Clicks the newest touchable button whose label reads text, then lets the screen settle.
+  protected static void Press(string text) {
+    Button b = Under<Button>(roots).Last(x => x.touchEnabled && MenuMonoBehaviour.GetChild(x.gameObject, "Label")?.GetComponent<UILabel>().text == text);
+    UICamera.Click(b.gameObject);
+    Engine.Run(1.5f);
+  }
+
+  protected static UnitLayer Slots { get { return GameObject.Find("UnitLayer").GetComponent<UnitLayer>(); } }
 
   // Restarts the engine on the same prefs folder, as a second run of the game would.
   protected static void Restart() {

@@ -7,35 +7,14 @@ using Xunit;
 
 // The god slots, their skills, the god list and the puzzle overlays, driven as the game drives them.
 public class GodTests : GameTest {
-  static readonly string[] roots = { "UnitLayer", "PuzzleOverlayLayer", "OverlayLayer" };
-
-  static IEnumerable<Transform> All(Transform t) {
-    yield return t;
-    foreach (Transform c in t) foreach (Transform d in All(c)) yield return d;
-  }
-
-  static IEnumerable<T> Under<T>(params string[] names) where T : Component {
-    return names.SelectMany(n => All(GameObject.Find(n).transform)).Select(t => t.GetComponent<T>()).Where(c => c != null && c.gameObject.activeInHierarchy);
-  }
-
   static T Find<T>() where T : Component { return Under<T>(roots).LastOrDefault(); }
 
-  static string Text(GameObject g, string child) { return MenuMonoBehaviour.GetChild(g, child).GetComponent<UILabel>().text; }
   static string Text(Component c, string child) { return Text(c.gameObject, child); }
-
-  // Clicks the newest touchable button whose label reads text, then lets the screen settle.
-  static void Press(string text) {
-    Button b = Under<Button>(roots).Last(x => x.touchEnabled && MenuMonoBehaviour.GetChild(x.gameObject, "Label")?.GetComponent<UILabel>().text == text);
-    UICamera.Click(b.gameObject);
-    Engine.Run(1.5f);
-  }
 
   static void Menu() {
     StartUp(menu: false);
     Engine.Run(0.5f);
   }
-
-  static UnitLayer Slots { get { return GameObject.Find("UnitLayer").GetComponent<UnitLayer>(); } }
 
   static void Place(int slot, string god) {
     Player.PlaceUnit(slot, god);

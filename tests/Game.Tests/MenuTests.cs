@@ -20,7 +20,6 @@ public class MenuTests : GameTest {
 
   static string[] Labels(OverlayBase o) { return Cells(o).Select(c => Text(c, "Label")).ToArray(); }
   static GameObject Cell(OverlayBase o, string label) { return Cells(o)[System.Array.IndexOf(Labels(o), label)]; }
-  static string Text(GameObject g, string child) { return g.transform.Find(child).GetComponent<UILabel>().text; }
   static string Sprite(GameObject g, string child) { return g.transform.Find(child).GetComponent<UISprite>().spriteName; }
   static float Y(GameObject g) { return g.transform.localPosition.y; }
 

@@ -8,11 +8,6 @@ using Xunit;
 public class SceneTests : GameTest {
   public SceneTests() { TapjoyPlugin.balance = 0; }
 
-  static IEnumerable<Transform> All(Transform t) {
-    yield return t;
-    foreach (Transform c in t) foreach (Transform d in All(c)) yield return d;
-  }
-
   // The screens up, bottom to top.
   static string[] Screens() {
     return new[] { "PuzzleOverlayLayer", "OverlayLayer" }.SelectMany(l => GameObject.Find(l).transform.Cast<Transform>())
@@ -21,18 +16,6 @@ public class SceneTests : GameTest {
 
   static T In<T>(GameObject g) where T : Component { return All(g.transform).Select(t => t.GetComponent<T>()).First(c => c != null); }
   static Button Button<T>(GameObject menu) where T : Component { return In<T>(menu).GetComponent<Button>(); }
-
-  static string Text(GameObject g, string child) { return MenuMonoBehaviour.GetChild(g, child).GetComponent<UILabel>().text; }
-
-  // Clicks the newest touchable button whose label reads text, then lets the screens move.
-  static void Press(string text) {
-    Button b = new[] { "PuzzleOverlayLayer", "OverlayLayer" }.SelectMany(l => All(GameObject.Find(l).transform))
-      .Select(t => t.GetComponent<Button>()).Last(x => x != null && x.touchEnabled && MenuMonoBehaviour.GetChild(x.gameObject, "Label")?.GetComponent<UILabel>().text == text);
-    UICamera.Click(b.gameObject);
-    Engine.Run(1.5f);
-  }
-
-  static UnitLayer Slots { get { return GameObject.Find("UnitLayer").GetComponent<UnitLayer>(); } }
 
   // A save past its prologue: the story the scene's load queued is dropped before the first frame.
   static void Ready() {
