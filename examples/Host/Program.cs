@@ -235,8 +235,10 @@ public static class Board {
     return screen.transform.Cast<Transform>().Select(t => t.gameObject).Where(c => c.activeInHierarchy && c.transform.Find("Label") != null);
   }
 
-  static string Label(GameObject g) {
-    return g.transform.Find("Label").GetComponent<UILabel>().text.Replace('\n', ' ');
+  static string Label(GameObject g) { return Label(g, "Label"); }
+
+  static string Label(GameObject g, string child) {
+    return g.transform.Find(child).GetComponent<UILabel>().text.Replace('\n', ' ');
   }
 
   static IEnumerable<GameObject> Buttons(GameObject menu) {
@@ -274,14 +276,13 @@ public static class Board {
     foreach (GameObject screen in Screens())
       sb.Append("\nscreen ").Append(screen.name.Replace("(Clone)", "")).Append(": ").Append(string.Join(" | ", Cells(screen).Select(Label)));
     GameObject scene = GameObject.Find("Menu");
-    if (scene) foreach (Transform t in scene.transform) if (t.GetComponent<AchievementBanner>()) sb.Append("\nbanner: ").Append(Label(t.gameObject)).Append(" +").Append(t.gameObject.GetChild("Lightning").GetComponent<UILabel>().text);
+    if (scene) foreach (Transform t in scene.transform) if (t.GetComponent<AchievementBanner>()) sb.Append("\nbanner: ").Append(Label(t.gameObject)).Append(" +").Append(Label(t.gameObject, "Lightning"));
     GameObject menu = GameObject.Find("LightningMenu");
     if (menu) {
       sb.Append("\nlightning menu:");
       foreach (GameObject b in Buttons(menu)) {
         sb.Append(' ').Append(Kind(b));
-        GameObject inactive = b.GetChild("InactiveLabel");
-        if (!b.GetComponent<Button>().touchEnabled) sb.Append(" (").Append(inactive.GetComponent<UILabel>().text.Replace('\n', ' ')).Append(')');
+        if (!b.GetComponent<Button>().touchEnabled) sb.Append(" (").Append(Label(b, "InactiveLabel")).Append(')');
       }
     }
     Console.WriteLine(sb.ToString());

@@ -98,9 +98,7 @@ namespace UnityEngine {
     }
 
     // The device sends the game to the background (true) or brings it back (false): every active behaviour hears it.
-    public static void ApplicationPause(bool pause) {
-      foreach (var b in behaviours.ToArray()) if (b.isOn && !b.destroyed) Send(b, "OnApplicationPause", pause, true);
-    }
+    public static void ApplicationPause(bool pause) { Each("OnApplicationPause", pause, true); }
 
     // Presses the GUI.Button with this label during the next frame.
     public static void PressGUI(string label) { nextPresses.Add(label); }
@@ -145,8 +143,8 @@ namespace UnityEngine {
       else if (!on && b.isOn) { b.isOn = false; Send(b, "OnDisable"); }
     }
 
-    static void Each(string message) {
-      foreach (var b in behaviours.ToArray()) if (b.started && b.isOn && !b.destroyed) Send(b, message);
+    static void Each(string message, object arg = null, bool withArg = false) {
+      foreach (var b in behaviours.ToArray()) if (b.started && b.isOn && !b.destroyed) Send(b, message, arg, withArg);
     }
 
     // The most-derived declaration of the name (public or not); with an argument a one-parameter overload is preferred.
