@@ -74,7 +74,7 @@ public class GotGem : MenuMonoBehaviour
 	/// <summary>
 	/// Fixed local point of the counter in the parent's space.
 	/// </summary>
-	public Vector3 destination()
+	public static Vector3 destination()
 	{
 		return new Vector3(-288f, 506f, 0f);
 	}

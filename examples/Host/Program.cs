@@ -37,6 +37,7 @@ public static class Program {
   public static void Step() {
     Engine.Step();
     PrintLog();
+    Board.WatchEffects();
   }
 
   public static void PrintLog() {
@@ -90,6 +91,7 @@ public static class Scenes {
       new GameObject("OverlayLayer").AddComponent<OverlayLayer>();
       SceneButton("Extra", menu.extra_click_handler);
       SceneButton("Pause", menu.pause_click_handler);
+      SceneButton("Up", menu.up_click_handler);
     }
     if (level == "FetchPointBack") {
       new GameObject("TapjoyUtil").AddComponent<TapjoyUtil>();
@@ -116,6 +118,7 @@ public static class Board {
   public static void Command(string line) {
     string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (w.Length == 0) return;
+    effects.Clear();
     int x = 0, y = 0;
     float f = 0.5f;
     bool cell = w.Length > 2 && int.TryParse(w[1], out x) && int.TryParse(w[2], out y) && (w.Length < 4 || Number(w[3], out f));
@@ -135,20 +138,28 @@ public static class Board {
     Print();
   }
 
+  static readonly HashSet<Transform> seen = new HashSet<Transform>();
+  public static readonly List<string> effects = new List<string>();
+
+  // The Menu's new effects since the last frame: its children but the lightning menu and the banner.
+  public static void WatchEffects() {
+    GameObject scene = GameObject.Find("Menu");
+    seen.RemoveWhere(t => !t);
+    if (scene) foreach (Transform t in scene.transform)
+      if (seen.Add(t) && t.name != "LightningMenu" && !t.GetComponent<AchievementBanner>()) effects.Add(t.name.Replace("(Clone)", ""));
+  }
+
   static bool Number(string s, out float f) {
     return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
   }
 
-  // press <name or label> [seconds]: a named object, else the button cell of the topmost screen with that label.
+  // press <name or label> [seconds]: a named object, else the button cell of the topmost screen with that label; a
+  // trailing number is the hold time only when the whole text names or labels nothing ("Stage 2" is a label).
   static bool Press(string[] w) {
     float seconds = 0;
-    int end = w.Length > 2 && Number(w[w.Length - 1], out seconds) ? w.Length - 1 : w.Length;
-    string name = string.Join(" ", w, 1, end - 1);
-    GameObject g = GameObject.Find(name);
-    if (!g) {
-      GameObject top = Screens().LastOrDefault();
-      g = top ? Cells(top).LastOrDefault(c => c.GetComponent<Button>() != null && Label(c) == name) : null;
-    }
+    string name = string.Join(" ", w, 1, w.Length - 1);
+    GameObject g = Named(name);
+    if (!g && w.Length > 2 && Number(w[w.Length - 1], out seconds)) g = Named(string.Join(" ", w, 1, w.Length - 2));
     if (!g) { Console.WriteLine("nothing named or labelled \"" + name + "\""); return false; }
     UICamera.Press(g, true);
     Frames(seconds);
@@ -160,11 +171,20 @@ public static class Board {
     return true;
   }
 
-  // A touch on the picture of the god in that slot.
+  static GameObject Named(string name) {
+    GameObject g = GameObject.Find(name);
+    GameObject top = Screens().LastOrDefault();
+    return g ? g : top ? Cells(top).LastOrDefault(c => c.GetComponent<Button>() != null && Label(c) == name) : null;
+  }
+
+  // A touch on the slot's Replace button while it shows (a new god chooses a place), else on the god's picture.
   static bool God(int slot) {
     UnitLayer layer = GameObject.Find("UnitLayer")?.GetComponent<UnitLayer>();
     if (layer == null || slot < 0 || slot >= Player.units.Length) { Console.WriteLine("no god slot " + slot); return false; }
-    UICamera.Click(layer.cell_at(slot).GetChild("UnitImage"));
+    GameObject replace = layer.cell_at(slot).GetChild("Replace"), picture = layer.cell_at(slot).GetChild("UnitImage");
+    GameObject g = replace.activeInHierarchy ? replace : picture;
+    if (!g.activeInHierarchy) { Console.WriteLine("god slot " + slot + " is empty and nothing chooses a place"); return false; }
+    UICamera.Click(g);
     Program.Step();
     Rest();
     return true;
@@ -275,6 +295,8 @@ public static class Board {
     for (int x = 0; x < BasicPiece.MAXX; x++) sb.Append(x.ToString().PadLeft(6));
     foreach (GameObject screen in Screens())
       sb.Append("\nscreen ").Append(screen.name.Replace("(Clone)", "")).Append(": ").Append(string.Join(" | ", Cells(screen).Select(Label)));
+    if (effects.Count > 0)
+      sb.Append("\neffects: ").Append(string.Join(", ", effects.GroupBy(n => n).Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key)));
     GameObject scene = GameObject.Find("Menu");
     if (scene) foreach (Transform t in scene.transform) if (t.GetComponent<AchievementBanner>()) sb.Append("\nbanner: ").Append(Label(t.gameObject)).Append(" +").Append(Label(t.gameObject, "Lightning"));
     GameObject menu = GameObject.Find("LightningMenu");

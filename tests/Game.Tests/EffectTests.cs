@@ -47,7 +47,7 @@ public class EffectTests : GameTest {
     GotGem gem = Make<GotGem>(); gem.Initialize(Vector3.zero, new Vector3(10, 0, 0), 0.1f);
     Vector3 last = Vector3.zero;
     for (int i = 0; i < 600 && gem; i++) { last = gem.transform.localPosition; Engine.Step(); }
-    Assert.True((last - gem.destination()).magnitude < 3.5f);
+    Assert.True((last - GotGem.destination()).magnitude < 3.5f);
     BrokenMonsterPiece monster = Make<BrokenMonsterPiece>(); monster.Initialize(Vector3.zero, "hydra"); Lives(0.6f, 2.5f, monster);
     ScoreDisplay score = Load("ScoreDisplay").GetComponent<ScoreDisplay>(); score.Initialize(1234567, "Combo", Vector3.zero);
     Assert.Equal("1,234,567", Label(score.gameObject, "ScoreNumber").text);

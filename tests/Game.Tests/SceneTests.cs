@@ -6,7 +6,7 @@ using Xunit;
 
 // The Menu and FetchPointBack scenes' own components, in the scenes as the host builds them.
 public class SceneTests : GameTest {
-  public SceneTests() { TapjoyPlugin.balance = 0; }
+  public SceneTests() { TapjoyPlugin.balance = 0; Board.effects.Clear(); }
 
   // The screens up, bottom to top.
   static string[] Screens() {
@@ -177,5 +177,75 @@ public class SceneTests : GameTest {
     Engine.Run(1.5f);
     Assert.Equal(2, Player.lightning);
     Assert.Equal("x2", Text(GameObject.Find("PuzzleRewardOverlay(Clone)"), "Amount"));
+  }
+
+  static int Count(string effect) { return Board.effects.Count(n => n == effect); }
+  static GameObject Finger() { return Under<AttentionFinger>("Menu").SingleOrDefault()?.gameObject; }
+  static void Near(float x, float y, GameObject g) { Assert.True((g.transform.localPosition - new Vector3(x, y, 0)).magnitude < 10, g.transform.localPosition.ToString()); }
+
+  [Fact]
+  public void BoardEventsPlayTheirEffectsAsTheyCome() {
+    Ready();
+    Player.PlaceUnit(0, "apollo");
+    Slots.NotifyUnitAdded(0, Player.units[0]);
+    Player.isLightningUnlocked = true;
+    Player.AddLightning(1);
+    Piece.Find(0, 0).ChangeColor(6);   // a lone tile
+    Board.Touch(0, 0, 0);
+    UICamera.Click(In<LightningDelete>(GameObject.Find("LightningMenu")).gameObject);
+    Board.Settle();
+    Assert.Equal(new[] { "Thunderbolt", "LightningSmoke", "BrokenPiece", "BrokenPiece", "BrokenPiece", "BrokenSmoke" }, Board.effects);
+    Board.effects.Clear();
+    Board.Touch(6, 5, 0);   // the piece1 group of four feeds the god in slot 0
+    Assert.Equal(4, Count("PieceParticle"));
+    foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 0).ChangeColor(2);
+    Board.Touch(5, 0, 0.5f);
+    Assert.Equal(2, Count("PieceSlime"));
+    Assert.Equal("x3", Text(In<ScoreDisplay>(GameObject.Find("Menu")).gameObject, "ScoreDetail"));
+    Board.Touch(3, 0, 0);   // the opening swords fell the monster: their effects play under its screen
+    Assert.Equal(new[] { "PuzzleCongratulationsOverlay" }, Screens());
+    Assert.Equal(new[] { 1, 1, Menu.SHARDS, 1, 3 }, new[] { "AttackSmoke", "KillerSmoke", "BrokenMonsterPiece", "BrokenMonsterSmoke", "SwordParticle" }.Select(Count));
+  }
+
+  [Fact]
+  public void OneFingerAtATimeAndOnlyThePlayersNextCollectRemovesIt() {
+    Ready();
+    Board.Touch(6, 5, 0);
+    Board.Touch(3, 0, 0);
+    Press("continue");
+    Press("continue");
+    Board.Settle();
+    Piece.Find(0, 0).ChangeColor(6);   // a lone tile in stage 1
+    Board.Touch(0, 0, 0);
+    GameObject finger = Finger();
+    Near(-280, -200, finger);
+    Board.Touch(0, 0, 0);
+    Assert.False(finger);
+    finger = Finger();
+    Player.stage = 5;   // every third small sword attack suggests a hold
+    for (int i = 0; i < 3; i++) {
+      foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 6).ChangeColor(BasicPiece.SWORD_COLOR_INDEX);
+      Board.Touch(7, 6, 0);
+      Assert.False(finger);
+    }
+    finger = Finger();   // it came with that collect, which does not remove it
+    Assert.True(finger.GetComponent<AttentionFinger>().isPress);
+    Near(280, 280, finger);
+    foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 6).ChangeColor(BasicPiece.SWORD_COLOR_INDEX);
+    Board.Touch(7, 6, 0);
+    Assert.False(finger);
+  }
+
+  [Fact]
+  public void UpBringsARowInAndFlashesWhenNoGroupIsLeft() {
+    Ready();
+    Piece bottom = Piece.Find(0, 0);
+    UICamera.Click(GameObject.Find("Up"));
+    Engine.Step();
+    Board.Settle();
+    Assert.Same(bottom, Piece.Find(0, 1));
+    PuzzleEvent.Push(new Hash { { "name", "FlashUpButton" } });
+    Engine.Run(0.1f);
+    Assert.True(GameObject.Find("Up").transform.localScale.x > 1);
   }
 }
