@@ -173,8 +173,9 @@ public static class Board {
 
   static GameObject Named(string name) {
     GameObject g = GameObject.Find(name);
+    if (g) return g;
     GameObject top = Screens().LastOrDefault();
-    return g ? g : top ? Cells(top).LastOrDefault(c => c.GetComponent<Button>() != null && Label(c) == name) : null;
+    return top ? Cells(top).LastOrDefault(c => c.GetComponent<Button>() != null && Label(c) == name) : null;
   }
 
   // A touch on the slot's Replace button while it shows (a new god chooses a place), else on the god's picture.

@@ -7,9 +7,6 @@ using Xunit;
 public class BoardTests : GameTest {
   static void Ready() { StartUp(menu: false); Engine.Step(); Board.Settle(); }
   static void Tap(Piece p) { Board.Touch(p.lineX, p.lineY, 0); }
-  static void Paint(int color, int count, params int[] xy) {
-    for (int i = 0; i < xy.Length; i += 2) { Piece p = Piece.Find(xy[i], xy[i + 1]); p.ChangeColor(color); p.zipCount = count; }
-  }
   static Hashtable[] Events(string name) { return PuzzleEvent.queue.Cast<Hashtable>().Where(e => (string)e["name"] == name).ToArray(); }
   static Piece Group() { return Piece.FindAll().First(p => !p.isSword && p.PreCollect() >= 3); }
   static void AssertFull() {

@@ -50,6 +50,11 @@ public abstract class GameTest {
     Engine.Run(1.5f);
   }
 
+  // The tiles at cells x y, x y, ... take the colour and the stack.
+  protected static void Paint(int color, int count, params int[] xy) {
+    for (int i = 0; i < xy.Length; i += 2) { Piece p = Piece.Find(xy[i], xy[i + 1]); p.ChangeColor(color); p.zipCount = count; }
+  }
+
   protected static UnitLayer Slots { get { return GameObject.Find("UnitLayer").GetComponent<UnitLayer>(); } }
 
   // Restarts the engine on the same prefs folder, as a second run of the game would.

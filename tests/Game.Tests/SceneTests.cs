@@ -198,7 +198,7 @@ public class SceneTests : GameTest {
     Board.effects.Clear();
     Board.Touch(6, 5, 0);   // the piece1 group of four feeds the god in slot 0
     Assert.Equal(4, Count("PieceParticle"));
-    foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 0).ChangeColor(2);
+    Paint(2, 1, 5, 0, 6, 0, 7, 0);
     Board.Touch(5, 0, 0.5f);
     Assert.Equal(2, Count("PieceSlime"));
     Assert.Equal("x3", Text(In<ScoreDisplay>(GameObject.Find("Menu")).gameObject, "ScoreDetail"));
@@ -224,14 +224,14 @@ public class SceneTests : GameTest {
     finger = Finger();
     Player.stage = 5;   // every third small sword attack suggests a hold
     for (int i = 0; i < 3; i++) {
-      foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 6).ChangeColor(BasicPiece.SWORD_COLOR_INDEX);
+      Paint(BasicPiece.SWORD_COLOR_INDEX, 1, 5, 6, 6, 6, 7, 6);
       Board.Touch(7, 6, 0);
       Assert.False(finger);
     }
     finger = Finger();   // it came with that collect, which does not remove it
     Assert.True(finger.GetComponent<AttentionFinger>().isPress);
     Near(280, 280, finger);
-    foreach (int x in new[] { 5, 6, 7 }) Piece.Find(x, 6).ChangeColor(BasicPiece.SWORD_COLOR_INDEX);
+    Paint(BasicPiece.SWORD_COLOR_INDEX, 1, 5, 6, 6, 6, 7, 6);
     Board.Touch(7, 6, 0);
     Assert.False(finger);
   }
