@@ -28,11 +28,26 @@ namespace Boo.Lang
         public List(object[] items, bool takeOwnership) { AddRange(items); }
     }
 
+    // Hashes string keys the same way in every run, as the engine's runtime does, so a Hash walks its keys in one order.
     public class Hash : Hashtable
     {
-        public Hash() { }
-        public Hash(IDictionary other) : base(other) { }
+        public Hash() : base(SameEveryRun.comparer) { }
+        public Hash(IDictionary other) : base(other, SameEveryRun.comparer) { }
         public override object Clone() { return new Hash(this); }
+
+        class SameEveryRun : IEqualityComparer
+        {
+            public static readonly SameEveryRun comparer = new SameEveryRun();
+            public new bool Equals(object x, object y) { return object.Equals(x, y); }
+            public int GetHashCode(object key)
+            {
+                var text = key as string;
+                if (text == null) return key.GetHashCode();
+                int hash = 0;
+                foreach (char c in text) hash = hash * 31 + c;
+                return hash;
+            }
+        }
     }
 
     public abstract class GenericGenerator<T> : IEnumerable<T>
