@@ -20,9 +20,9 @@ public class Monster
 				this.master = master;
 				init();
 
-				// hp and total_turn are overwritten only when truthy, so a saved value of 0 keeps
-				// the value from init; turn is always read from params.
-				if (RuntimeServices.ToBool(@params["hp"])) hp = RuntimeServices.UnboxInt32(@params["hp"]);
+				// A saved hp, 0 included, replaces the value from init; total_turn is overwritten only
+				// when truthy, and turn is always read from params.
+				if (@params["hp"] != null) hp = RuntimeServices.UnboxInt32(@params["hp"]);
 				if (RuntimeServices.ToBool(@params["total_turn"])) total_turn = RuntimeServices.UnboxInt32(@params["total_turn"]);
 				turn = RuntimeServices.UnboxInt32(@params["turn"]);
 		}

@@ -419,12 +419,14 @@ public class OverlayBase : MenuMonoBehaviour
       GameObject go1 = cell.gameObject;
       float y = go1.transform.localPosition.y;
       // Only the first visible cell, whose delay is longest, carries the callback that destroys
-      // every cell; if none are visible, nothing is destroyed and the callback never runs.
+      // every cell; if none are visible, the cells are destroyed and the callback runs at once.
       if (j == 0)
         AnimateAndThen(Delay(EaseInCubic(TweenY(go1, 0.2f, y - 1136)), 0.025f * num4), animated, new CompilerGenerated.jo(destroy_all_cells_and_then(cells, header_cells, footer_cells, callback)));
       else
         Animate(Delay(EaseInCubic(TweenY(go1, 0.2f, y - 1136)), 0.025f * num4), animated);
     }
+    if (num3 == 0)
+      destroy_all_cells_and_then(cells, header_cells, footer_cells, callback)();
   }
 
   public void hide_highlighted(bool animated, Action callback)

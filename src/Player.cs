@@ -918,7 +918,8 @@ public class Player
 	{
 		int lightning = GameEnv.const_int("special_reward_lightning", 1);
 		// Androidの場合、数を調整しなくてはいけない
-		lightning = GameEnv.const_int("special_reward_lightning_4android", 1);
+		if (Application.platform == RuntimePlatform.Android)
+			lightning = GameEnv.const_int("special_reward_lightning_4android", 1);
 		// This adds to paid lightning directly and does not call Save.
 		Player.lightning += lightning;
 		Hash param = new Hash() {

@@ -99,6 +99,7 @@ public class ServerConnection : BaconMonoBehaviour {
 
   public void GetMaster( Action<StatusCode> callback ) {
     call_api( "api/master2.json", new Hash(), delegate( StatusCode status, Hash response ) {
+      if( status == StatusCode.Ok && (object)parse_hash_with_key( response ) == null ) status = StatusCode.HashCheckError;
       if( status == StatusCode.Ok ) {
         Hash h = new Hash( parse_hash_with_key( response ) );
         Hash data = (Hash) h["master"];
@@ -110,6 +111,7 @@ public class ServerConnection : BaconMonoBehaviour {
 
   public void GetMasterTexts( string lang, Action<StatusCode> callback ) {
     call_api( "api/master2_texts_" + lang + ".json", new Hash(), delegate( StatusCode status, Hash response ) {
+      if( status == StatusCode.Ok && (object)parse_hash_with_key( response ) == null ) status = StatusCode.HashCheckError;
       if( status == StatusCode.Ok ) {
         Hash h = new Hash( parse_hash_with_key( response ) );
         Hash data = (Hash) h["texts"];

@@ -52,9 +52,9 @@ public class TapjoyUtil : MonoBehaviour
         TapjoyPlugin.viewClosed += handle_view_closed;
     }
 
-    public void OnDisable()
+    public void OnDestroy()
     {
-        UnityEngine.Debug.Log((object)"TapjoyUtil.OnDisable");
+        UnityEngine.Debug.Log((object)"TapjoyUtil.OnDestroy");
         TapjoyPlugin.getTapPointsSucceeded -= handle_get_tap_points_succeeded;
         TapjoyPlugin.getTapPointsFailed -= handle_get_tap_points_failed;
         TapjoyPlugin.spendTapPointsSucceeded -= handle_spend_tap_points_succeeded;

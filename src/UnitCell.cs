@@ -223,7 +223,7 @@ public class UnitCell : GridCell<Unit> {
 			cool_down_frame.TweenA(dur: 0.3f, to: 0).FromA(1f).EaseInOutSine().AnimateAndThen(animated, delegate { SetWidgetActive(cool_down_frame, false); });
 			cool_down_fill.TweenA(dur: 0.3f, to: 0).FromA(1f).EaseInOutSine().AnimateAndThen(animated, delegate { SetWidgetActive(cool_down_fill, false); });
 			
-			unit_image.AsButton().touchEnabled = true;
+			unit_image.GetComponent<ColorButton>().colorChangeEnabled = true;
 			unit_image.TweenC(dur: 0.3f, to: MenuMonoBehaviour.RGB(0xFFFFFFu)).EaseInOutSine().Animate(animated);
 		}
 	}
@@ -238,7 +238,7 @@ public class UnitCell : GridCell<Unit> {
 	public void dismiss_use_skill(bool animated) {
 		if (use_skill_visible) {
 			use_skill_visible = false;
-			use_skill.TweenS(dur: 0.4f, to: 0).FromS(1f).EaseInBack();
+			use_skill.TweenS(dur: 0.4f, to: 0).FromS(1f).EaseInBack().Animate(animated);
 		}
 	}
 
@@ -441,7 +441,7 @@ public class UnitCell : GridCell<Unit> {
 				// While the level stored by remember_status still matches, the bar eases toward
 				// expScale. Once the unit has gained a level, it eases toward 1 so the bar fills
 				// up before the level-up overlay opens.
-				if (Mathf.Abs(unit.expScale - exp_meter.transform.localScale.x) >= 0.001) {
+				if (cur_lv != unit.lv || Mathf.Abs(unit.expScale - exp_meter.transform.localScale.x) >= 0.001) {
 					var scale = cur_lv == unit.lv ? unit.expScale : 1f;
 					// Each frame the bar closes 3.2 × deltaTime of the remaining gap. At 60 fps
 					// that is about 5% of the gap per frame, so the bar slows as it nears its
@@ -488,8 +488,8 @@ public class UnitCell : GridCell<Unit> {
 				}
 			}
 			
-			// Reached when not animated, or when the bar is already within 0.001 of expScale. The
-			// baseline is refreshed and the bar jumps straight to its value.
+			// Reached when not animated, or when no level was gained and the bar is already within
+			// 0.001 of expScale. The baseline is refreshed and the bar jumps straight to its value.
 			remember_status();
 			var scaleX = unit.expScale;
 			var localScale = exp_meter.transform.localScale;

@@ -467,7 +467,7 @@ public partial class UnitSkill : BaconMonoBehaviour
         for ( int i = 0; i < 1024; i++ )
         {
             Piece p = Piece.Find(rand(BasicPiece.MAXX), rand(BasicPiece.MAXY));
-            if ( p.zipCount == 1 && (p.isExp || p.isSword) )
+            if ( (UnityEngine.Object)p && p.zipCount == 1 && (p.isExp || p.isSword) )
             {
                 int new_color = BasicPiece.CROSSBOM_COLOR_INDEX;
                 p.ChangeColor(CHANGE_WAIT_TIME, new_color);
@@ -510,9 +510,8 @@ public partial class UnitSkill : BaconMonoBehaviour
     {
         int len8 = 7;
         int target = rand(len8);
-        // The offset is 0..5, so after the modulo 7 target1 can equal target. For example, offset
-        // 0 damages the same colour twice.
-        int target1 = checked(target + rand(len8 - 1));
+        // The offset is 1..6, so after the modulo 7 target1 is always another colour.
+        int target1 = checked(target + rand(len8 - 1) + 1);
         target1 %= len8;
         skill_damage_one_color(u, checked(target + 1));
         skill_damage_one_color(u, checked(target1 + 1));
@@ -546,7 +545,7 @@ public partial class UnitSkill : BaconMonoBehaviour
         for ( int i = 0; i < 1024; i++ )
         {
             Piece p = Piece.Find(rand(BasicPiece.MAXX), rand(BasicPiece.MAXY));
-            if ( !p.isBomb )
+            if ( (UnityEngine.Object)p && !p.isBomb )
             {
                 int new_color = BasicPiece.NameToIndex(name);
                 p.ChangeColor(CHANGE_WAIT_TIME, new_color);

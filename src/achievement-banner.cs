@@ -190,7 +190,7 @@ public class BrokenMonsterPiece : MenuMonoBehaviour
         if (!(bounced) && !((y >= BOUNCE_LINE)))
         {
             bounced = true;
-            float bounce_y = (((UnityEngine.Component)(this)).gameObject.transform.localPosition.y) + ((BOUNCE_LINE - y)) * 0.3f;
+            float bounce_y = BOUNCE_LINE + ((BOUNCE_LINE - y)) * 0.3f;
             UnityEngine.Vector3 pos = ((UnityEngine.Component)(this)).gameObject.transform.localPosition;
             float new_y = ((pos.y) = (bounce_y));
             ((UnityEngine.Component)(this)).gameObject.transform.localPosition = pos;
@@ -272,7 +272,7 @@ public class BrokenPiece : MenuMonoBehaviour
         if (!(bounced) && !((y >= BOUNCE_LINE)))
         {
             bounced = true;
-            float bounce_y = (((UnityEngine.Component)(this)).gameObject.transform.localPosition.y) + ((BOUNCE_LINE - y)) * 0.3f;
+            float bounce_y = BOUNCE_LINE + ((BOUNCE_LINE - y)) * 0.3f;
             UnityEngine.Vector3 pos = ((UnityEngine.Component)(this)).gameObject.transform.localPosition;
             float new_y = ((pos.y) = (bounce_y));
             ((UnityEngine.Component)(this)).gameObject.transform.localPosition = pos;

@@ -127,7 +127,7 @@ public partial class Puzzle : BaconMonoBehaviour
 			Puzzle _ = this;
 			if (i == 0)
 			{
-				puzzle_controller.BottomUp();
+				if (puzzle_controller) puzzle_controller.BottomUp();
 			}
 			else if (i == 1)
 			{

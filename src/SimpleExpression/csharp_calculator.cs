@@ -212,7 +212,7 @@ if (c__ == (Char) '\t' || c__ == (Char) ' ')
 {
 pos__ = checked(pos__ + 1);
 }
-else if ((index__ = "+-".IndexOf(c__)) != -1 && Char.IsNumber(_str[checked(pos__ + 1)]))
+else if ((index__ = "+-".IndexOf(c__)) != -1 && pos__ + 1 < _str.Length && Char.IsNumber(_str[checked(pos__ + 1)]))
 {
 token__ = c__.ToString();
 type__ = Scanner.Mode.NUMBER;
@@ -268,7 +268,7 @@ pos__ = checked(pos__ + 1);
 }
 else
 {
-_tokens.Add(new Token(Token.Type.Number, decimal.Parse(token__)));
+_tokens.Add(new Token(Token.Type.Number, decimal.Parse(token__, System.Globalization.CultureInfo.InvariantCulture)));
 type__ = Scanner.Mode.NORMAL;
 }
 break;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using SimpleExpression;
 using Xunit;
 
@@ -17,6 +18,10 @@ public class CalculatorTests {
     Assert.Equal(5.5m, Eval("(- 10 (/ 9 2))"));
     Assert.Equal(2m, Eval("(- 1.5 -0.5)"));
     Assert.Equal(-6m, Eval("(* -2\t+3)"));
+    CultureInfo culture = CultureInfo.CurrentCulture;
+    CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a comma marks decimals there
+    try { Assert.Equal(2m, Eval("(- 1.5 -0.5)")); }
+    finally { CultureInfo.CurrentCulture = culture; }
   }
 
   [Fact]

@@ -191,6 +191,11 @@ public class MenuTests : GameTest {
     Assert.False(background);
     Assert.True(puzzle.isTouchEnable);
     Assert.False(Player.isPausing);
+    m = MenuMonoBehaviour.PresentMessage("Hello").CloseHandler(delegate { closed++; });
+    Engine.Run(0.02f);
+    Click(m, "Close");   // before any cell has slid in
+    Assert.Equal(12, closed);
+    Assert.False(m);
   }
 
   [Fact]

@@ -48,11 +48,13 @@ public class StartupTests : GameTest {
   public void SaveSurvivesReloadThroughEncryptedPrefs() {
     StartUp();
     string login = SaveData.userLogin;
+    Player.monster.hp = 0;   // felled, before the board has played its result
     Player.AddLightning(7);
     Restart();
     StartUp();
     Assert.Equal(login, SaveData.userLogin);
     Assert.Equal(7, Player.lightning);
+    Assert.Equal(0, Player.monster.hp);
   }
 
   [Fact]
