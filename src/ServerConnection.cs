@@ -99,9 +99,10 @@ public class ServerConnection : BaconMonoBehaviour {
 
   public void GetMaster( Action<StatusCode> callback ) {
     call_api( "api/master2.json", new Hash(), delegate( StatusCode status, Hash response ) {
-      if( status == StatusCode.Ok && (object)parse_hash_with_key( response ) == null ) status = StatusCode.HashCheckError;
+      Hash parsed = status == StatusCode.Ok ? parse_hash_with_key( response ) : null;
+      if( status == StatusCode.Ok && (object)parsed == null ) status = StatusCode.HashCheckError;
       if( status == StatusCode.Ok ) {
-        Hash h = new Hash( parse_hash_with_key( response ) );
+        Hash h = new Hash( parsed );
         Hash data = (Hash) h["master"];
         GameEnv.master = data;
       }
@@ -111,9 +112,10 @@ public class ServerConnection : BaconMonoBehaviour {
 
   public void GetMasterTexts( string lang, Action<StatusCode> callback ) {
     call_api( "api/master2_texts_" + lang + ".json", new Hash(), delegate( StatusCode status, Hash response ) {
-      if( status == StatusCode.Ok && (object)parse_hash_with_key( response ) == null ) status = StatusCode.HashCheckError;
+      Hash parsed = status == StatusCode.Ok ? parse_hash_with_key( response ) : null;
+      if( status == StatusCode.Ok && (object)parsed == null ) status = StatusCode.HashCheckError;
       if( status == StatusCode.Ok ) {
-        Hash h = new Hash( parse_hash_with_key( response ) );
+        Hash h = new Hash( parsed );
         Hash data = (Hash) h["texts"];
         GameEnv.texts = data;
       }
